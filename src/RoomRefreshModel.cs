@@ -1,0 +1,7 @@
+/// <summary>
+/// Request body naming, by roomid, the room to refresh.
+/// </summary>
+public class RoomRefreshModel : BodyModel
+{
+	public string roomid;
+}
