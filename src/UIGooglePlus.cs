@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LightBaseApi;
 
 /// <summary>
 /// Google+ sign-in and sharing panel. Its buttons follow the live connection state, refreshed every
