@@ -22,7 +22,7 @@ public class ScoreLabel : MonoBehaviour
 			// the label enlarged.
 			base.gameObject.transform.localScale = Vector3.one;
 			iTween.Init(base.gameObject);
-			iTween.ValueTo(base.gameObject, iTween.Hash(new object[10]
+			iTween.ValueTo(base.gameObject, iTween.Hash(new object[12]
 			{
 				"from",
 				(float)int.Parse(textLabel.text),

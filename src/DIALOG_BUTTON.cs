@@ -1,0 +1,7 @@
+public enum DIALOG_BUTTON
+{
+	NONE,
+	OK,
+	YES,
+	NO,
+}

@@ -1,0 +1,11 @@
+using System;
+
+public class DropLaunchEventArgs : EventArgs
+{
+	public bool IsItem { get; private set; }
+
+	public DropLaunchEventArgs(bool isItem)
+	{
+		IsItem = isItem;
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class RoomModel : BaseModel
+{
+	public string roomid;
+}
