@@ -46,6 +46,7 @@ public static class ServerApp
 	{
 		AdsApi.Map(app, adsStatus);
 		RankingApi.Map(app, store);
+		Relay.Map(app);
 	}
 
 	public static IResult JsonReply(JsonObject reply)

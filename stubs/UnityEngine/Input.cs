@@ -13,7 +13,7 @@ namespace UnityEngine
 		public TouchPhase phase { get; internal set; }
 	}
 
-	public static class Input
+	public static partial class Input
 	{
 		static Vector3 s_HostPos, s_Pos, s_PrevPos;
 		static bool s_HostPressed, s_DownQueued, s_UpQueued, s_Pressed, s_Down, s_Up;
