@@ -7,9 +7,12 @@ public class Battle_RivalCircleReset : State<BattleManager>
     {
         var message = Owner.recievedMessageNode.Value;
         // Balls and rotation are both replaced from the message, so the rival circle matches the
-        // sender's state.
-        Owner.rivalCircle.ResetCircle(message.balls);
-        Owner.rivalCircle.SetCurrentRotation(message.rot);
+        // sender's state; an attack (block > 0) carries no board, only a placeholder.
+        if (message.block == 0)
+        {
+            Owner.rivalCircle.ResetCircle(message.balls);
+            Owner.rivalCircle.SetCurrentRotation(message.rot);
+        }
     }
     public override void OnExit()
     {

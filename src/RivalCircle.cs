@@ -145,8 +145,8 @@ public class RivalCircle : Circle
             ballIndex = UnityEngine.Random.Range(0, balls.Count-1);            
         }
 
-        // An index equal to Count is rejected too, so this method never appends at the end.
-        if(ballIndex >= balls.Count)
+        // An index equal to Count appends after the last ball.
+        if(ballIndex > balls.Count)
         {
             return;
         }
@@ -157,9 +157,13 @@ public class RivalCircle : Circle
         ball.transform.localScale = Vector3.one;
         ball.transform.localPosition = pos;
         
+        if(ballIndex == balls.Count)
+        {
+            balls.AddLast(ball);
+        }
         // Walks forward to node ballIndex and inserts the new ball before it, so the new ball
         // takes that index.
-        for(int i=0; i<balls.Count; i++)
+        else for(int i=0; i<balls.Count; i++)
         {
             if(i == ballIndex)
             {
