@@ -730,6 +730,7 @@ public class Circle : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             Ball ball = currentNode.Value;
+            LinkedListNode<Ball> nextNode = GetNextBallNode(currentNode);
             if (ball.removing)
             {
                 removing = true;
@@ -757,7 +758,7 @@ public class Circle : MonoBehaviour
                 }
             }
 
-            currentNode = GetNextBallNode(currentNode);
+            currentNode = nextNode;
         }
 
         if (isRemoving)
@@ -834,20 +835,21 @@ public class Circle : MonoBehaviour
                 LinkedListNode<Ball> prevNode = GetPreviousBallNode(currentNode);
                 LinkedListNode<Ball> nextNode = GetNextBallNode(currentNode);
 
+                int first = removedBalls.Count;
                 // With one or two balls the neighbours can be the ball itself. The comparison
                 // stops it being added twice.
-                if (prevNode != currentNode)
+                if (prevNode != currentNode && !prevNode.Value.removing)
                 {
                     removedBalls.Add(prevNode.Value);
                 }
                 removedBalls.Add(currentNode.Value);
-                if (nextNode != currentNode)
+                if (nextNode != currentNode && !nextNode.Value.removing)
                 {
                     removedBalls.Add(nextNode.Value);
                 }
 
                 List<Vector3> tmpPositions = new List<Vector3>();
-                foreach (Ball ball in removedBalls)
+                foreach (Ball ball in removedBalls.GetRange(first, removedBalls.Count - first))
                 {
                     removingNow = true;
                     ball.removing = true;
@@ -885,7 +887,7 @@ public class Circle : MonoBehaviour
                     List<Vector3> tmpPositions = new List<Vector3>();
                     for (int j = 0; j < this.balls.Count; j++)
                     {
-                        if (tmpCurrentNode.Value.id == currentNode.Value.id)
+                        if (tmpCurrentNode.Value.id == currentNode.Value.id && (j == 0 || !tmpCurrentNode.Value.removing))
                         {
                             removingNow = true;
                             tmpCurrentNode.Value.removing = true;

@@ -46,6 +46,7 @@ public class GameSEPlayer : AppStateGameEventReceiverBase
     // ゲームイベントの解除
     public override void UnregisterEvents(AppStateGame gameState)
     {
+        gameState.DropLaunch -= HandleGameStateDropLaunch;
         // ドロップボールヒット
         gameState.DropHit -= HandleGameStateDropHit;
         
@@ -58,6 +59,7 @@ public class GameSEPlayer : AppStateGameEventReceiverBase
         // サークル中のすべてのボールが除去された
         gameState.RemovedAllFromCircle -= HandleGameStateRemovedAllFromCircle;
         
+        gameState.GameStarted -= HandleGameStateGameStarted;
         // ゲームクリア
         gameState.GameCompleted -= HandleGameStateGameCompleted;
         
@@ -69,6 +71,7 @@ public class GameSEPlayer : AppStateGameEventReceiverBase
         
         // ゲーム開始表示 GO!!
         gameState.DisplayGo -= HandleGameStateDisplayGo;
+        gameState.ItemAppearing -= HandleGameStateItemAppearing;
     }
 
     
