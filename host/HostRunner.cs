@@ -1,0 +1,233 @@
+// The host's part of a run, shared by Program and the tests: boots the scene, runs frames at a fixed step and carries
+// out the player's commands (wait, push, down/move/up, key, type, page, show, quit).
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+
+public class HostRunner
+{
+	public const float FrameTime = 1f / 60f;
+
+	readonly TextWriter m_Output;
+	readonly bool m_RealTime;
+	bool m_Quit;
+
+	// realTime: frames keep pace with the clock, so a player or another process sees real timing.
+	public HostRunner(TextWriter output, bool realTime)
+	{
+		m_Output = output;
+		m_RealTime = realTime;
+	}
+
+	// True once the app has quit (the player's quit, or the app's own Application.Quit).
+	public bool HasQuit { get { return m_Quit; } }
+
+	public void Boot()
+	{
+		EngineLoop.Clear();
+		Screen.SetResolution(640, 960, false);
+		GameScene.Build();
+	}
+
+	public void Step(float seconds)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		int frames = (int)Math.Round(seconds / FrameTime);
+		for (int i = 1; i <= frames && !m_Quit; i++)
+		{
+			if (m_RealTime)
+			{
+				double ahead = i * (double)FrameTime - clock.Elapsed.TotalSeconds;
+				if (ahead > 0)
+				{
+					Thread.Sleep(TimeSpan.FromSeconds(ahead));
+				}
+			}
+			EngineLoop.Step(FrameTime);
+			if (Application.QuitRequested)
+			{
+				m_Quit = true;
+				m_Output.WriteLine("app quit");
+			}
+		}
+	}
+
+	// Carries out one command line; false once the run is over.
+	public bool Execute(string line)
+	{
+		List<string> words = new List<string>();
+		foreach (Match m in Regex.Matches(line, "\"([^\"]*)\"|(\\S+)"))
+		{
+			words.Add(m.Groups[1].Success ? m.Groups[1].Value : m.Value);
+		}
+		if (words.Count == 0 || words[0].StartsWith("#") || m_Quit)
+		{
+			return !m_Quit;
+		}
+		string rest = Regex.Replace(line, "^\\s*\\S+\\s?", "");
+		try
+		{
+			switch (words[0])
+			{
+			case "wait": Step(Number(words[1])); break;
+			case "push": Push(words[1], words[2], words.Count > 3 ? words[3] : null); break;
+			case "down": Input.SetMouse(new Vector3(Number(words[1]), Number(words[2]), 0f), true); break;
+			case "move": Input.SetMouse(new Vector3(Number(words[1]), Number(words[2]), 0f), true); break;
+			case "up": Input.SetMouse(new Vector3(Number(words[1]), Number(words[2]), 0f), false); break;
+			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+			case "type": TypeText(rest); break;
+			case "page": Page(rest); break;
+			case "show": Show(); break;
+			case "quit": m_Quit = true; break;
+			default: Error("unknown command " + words[0]); break;
+			}
+		}
+		catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException)
+		{
+			Error("bad arguments: " + line.Trim());
+		}
+		return !m_Quit;
+	}
+
+	static float Number(string word)
+	{
+		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+
+	void Error(string message)
+	{
+		m_Output.WriteLine("error: " + message);
+	}
+
+	// What a button's UIButtonMessage does: the message goes to the panel (or object), with the named child as the
+	// pressed button when one is given, else with the word itself.
+	void Push(string target, string method, string arg)
+	{
+		GameObject receiver = null;
+		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
+		{
+			if (b.GetType().Name == target)
+			{
+				receiver = b.gameObject;
+				break;
+			}
+		}
+		if (receiver == null)
+		{
+			receiver = GameObject.Find(target);
+		}
+		if (receiver == null)
+		{
+			Error("nothing active called " + target);
+			return;
+		}
+		if (!Array.Exists(receiver.GetComponents<MonoBehaviour>(), b => Handles(b.GetType(), method)))
+		{
+			Error(target + " has no " + method);
+			return;
+		}
+		object value = null;
+		if (arg != null)
+		{
+			Transform child = FindChild(receiver.transform, arg);
+			value = child != null ? (object)child.gameObject : arg;
+		}
+		receiver.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+	}
+
+	static bool Handles(Type type, string method)
+	{
+		for (; type != null; type = type.BaseType)
+		{
+			if (Array.Exists(type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), m => m.Name == method))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	static Transform FindChild(Transform parent, string name)
+	{
+		Transform found = parent.Find(name);
+		for (int i = 0; found == null && i < parent.childCount; i++)
+		{
+			found = FindChild(parent.GetChild(i), name);
+		}
+		return found;
+	}
+
+	static T Last<T>() where T : UnityEngine.Object
+	{
+		UnityEngine.Object[] all = UnityEngine.Object.FindObjectsOfType(typeof(T));
+		return all.Length > 0 ? (T)all[all.Length - 1] : null;
+	}
+
+	void TypeText(string text)
+	{
+		UIInput input = Last<UIInput>();
+		if (input == null)
+		{
+			Error("no text field is open");
+			return;
+		}
+		input.text = text;
+	}
+
+	// A message from the page in the web view on top, as its Unity.call(message) sends it.
+	void Page(string message)
+	{
+		WebViewObject view = null;
+		foreach (WebViewObject v in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
+		{
+			if (v.Visible)
+			{
+				view = v;
+			}
+		}
+		if (view == null)
+		{
+			Error("no web view is showing");
+			return;
+		}
+		view.CallFromJS(message);
+	}
+
+	void Show()
+	{
+		ApplicationManager manager = ApplicationManager.GetInstance();
+		string state = "-";
+		if (manager != null && Array.Exists(manager.GetComponents<State<ApplicationManager>>(), s => s.enabled))
+		{
+			state = manager.State.CurrentStateNo.ToString();
+		}
+		m_Output.WriteLine("state " + state);
+		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+		{
+			if (label.text != "")
+			{
+				m_Output.WriteLine("label " + PathOf(label.transform) + ": " + label.text.Replace("\n", "\\n"));
+			}
+		}
+		foreach (WebViewObject view in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
+		{
+			if (view.Visible)
+			{
+				m_Output.WriteLine("webview " + view.Url);
+			}
+		}
+		string bgm = App.Sound != null ? App.Sound.CurrentBGM : "";
+		m_Output.WriteLine("bgm " + (bgm != "" ? bgm : "-"));
+	}
+
+	static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+}
