@@ -17,6 +17,7 @@ public class HostRunner
 	readonly TextWriter m_Output;
 	readonly bool m_RealTime;
 	bool m_Quit;
+	bool m_Pressed;
 
 	// realTime: frames keep pace with the clock, so a player or another process sees real timing.
 	public HostRunner(TextWriter output, bool realTime)
@@ -31,6 +32,7 @@ public class HostRunner
 	public void Boot()
 	{
 		EngineLoop.Clear();
+		m_Pressed = false;
 		Screen.SetResolution(640, 960, false);
 		GameScene.Build();
 	}
@@ -77,9 +79,13 @@ public class HostRunner
 			{
 			case "wait": Step(Number(words[1])); break;
 			case "push": Push(words[1], words[2], words.Count > 3 ? words[3] : null); break;
-			case "down": Input.SetMouse(new Vector3(Number(words[1]), Number(words[2]), 0f), true); break;
-			case "move": Input.SetMouse(new Vector3(Number(words[1]), Number(words[2]), 0f), true); break;
-			case "up": Input.SetMouse(new Vector3(Number(words[1]), Number(words[2]), 0f), false); break;
+			case "down":
+			case "move":
+			case "up":
+				Vector3 at = new Vector3(Number(words[1]), Number(words[2]), 0f);
+				m_Pressed = words[0] == "down" || (m_Pressed && words[0] == "move");
+				Input.SetMouse(at, m_Pressed);
+				break;
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
 			case "type": TypeText(rest); break;
 			case "page": Page(rest); break;
