@@ -221,6 +221,14 @@ public class HostRunner
 				m_Output.WriteLine("label " + PathOf(label.transform) + ": " + label.text.Replace("\n", "\\n"));
 			}
 		}
+		foreach (exSpriteFont font in UnityEngine.Object.FindObjectsOfType(typeof(exSpriteFont)))
+		{
+			if (font.text != "")
+			{
+				m_Output.WriteLine("label " + PathOf(font.transform) + ": " + font.text);
+			}
+		}
+		ShowRing();
 		foreach (WebViewObject view in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
 		{
 			if (view.Visible)
@@ -230,6 +238,36 @@ public class HostRunner
 		}
 		string bgm = App.Sound != null ? App.Sound.CurrentBGM : "";
 		m_Output.WriteLine("bgm " + (bgm != "" ? bgm : "-"));
+	}
+
+	// The player's ring as the screen shows it: ball ids clockwise from the top, where a shot lands (^ marks the slot
+	// the ghost shows), and the id of the shooter's next ball (0-3 colours, 5 item, 6 block, 7 blast).
+	void ShowRing()
+	{
+		GameObject tagged = GameObject.FindGameObjectWithTag("Circle");
+		Circle circle = tagged != null ? tagged.GetComponent<Circle>() : null;
+		if (circle == null || circle.balls == null || circle.balls.Count == 0)
+		{
+			return;
+		}
+		List<Ball> balls = new List<Ball>(circle.balls);
+		if (circle.ghostBall.gameObject.activeSelf)
+		{
+			balls.Add(circle.ghostBall);
+		}
+		balls.Sort((a, b) => Clockwise(a).CompareTo(Clockwise(b)));
+		m_Output.WriteLine("ring " + string.Join(" ", balls.ConvertAll(b => b.isGhost ? "^" : b.id.ToString())));
+		Shooter shooter = (Shooter)UnityEngine.Object.FindObjectOfType(typeof(Shooter));
+		if (shooter != null && shooter.GetCurrentBall() != null)
+		{
+			m_Output.WriteLine("next " + shooter.GetCurrentBall().id);
+		}
+	}
+
+	static float Clockwise(Ball ball)
+	{
+		Vector3 p = ball.transform.localPosition;
+		return (float)((Math.Atan2(p.x, p.y) * 180.0 / Math.PI + 360.0) % 360.0);
 	}
 
 	static string PathOf(Transform t)

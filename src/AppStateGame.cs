@@ -148,10 +148,11 @@ public class AppStateGame : State<ApplicationManager>
 		ReadyGoPopup popup = Singleton<ReadyGoPopup>.GetInstance();
 		popup.StopAllCoroutines();
 		popup.onComplete = null;
-		m_Circle.onHitDeletage -= HandleHit;
-		m_Circle.onAddDelegate -= HandleAdd;
-		m_Circle.onRemoveDelegate -= HandleRemove;
-		m_Circle.onSnappedDelegate -= HandleSnapped;
+		// The ring outlives the game; this game's BlockManager hooked it too and goes with the game.
+		m_Circle.onHitDeletage = null;
+		m_Circle.onAddDelegate = null;
+		m_Circle.onRemoveDelegate = null;
+		m_Circle.onSnappedDelegate = null;
 		if (m_FlyingBall != null)
 		{
 			Destroy(m_FlyingBall.gameObject);
