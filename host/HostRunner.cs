@@ -214,6 +214,10 @@ public class HostRunner
 			state = manager.State.CurrentStateNo.ToString();
 		}
 		m_Output.WriteLine("state " + state);
+		foreach (UIController panel in UnityEngine.Object.FindObjectsOfType(typeof(UIController)))
+		{
+			m_Output.WriteLine("panel " + panel.name);
+		}
 		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
 		{
 			if (label.text != "")
