@@ -469,6 +469,10 @@ public class AppStateGame : State<ApplicationManager>
 	private IEnumerator IE_NextCircle()
 	{
 		yield return new WaitForSeconds(GameParams.waitingTimeForNextCircle);
+		if (m_Phase != PHASE.PLAY)
+		{
+			yield break;
+		}
 		NewCircle();
 		m_Shooter.RemoveInvalidBalls();
 		m_Shooter.GenerateBalls();
