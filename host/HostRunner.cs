@@ -214,6 +214,12 @@ public class HostRunner
 			state = manager.State.CurrentStateNo.ToString();
 		}
 		m_Output.WriteLine("state " + state);
+		string open = "";
+		foreach (UIController panel in UnityEngine.Object.FindObjectsOfType(typeof(UIController)))
+		{
+			open += " " + panel.GetType().Name;
+		}
+		m_Output.WriteLine("open" + open);
 		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
 		{
 			if (label.text != "")

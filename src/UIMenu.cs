@@ -210,6 +210,12 @@ public class UIMenu : UIController
 	private void OnPushSNS()
 	{
 		App.UI.SNSMenu.Open();
+		App.UI.SNSMenu.SetCloseButtonCallbackTarget(gameObject, "OnPushCloseSNS");
+	}
+
+	public void OnPushCloseSNS()
+	{
+		App.UI.SNSMenu.Close();
 	}
 	
 	/// <summary>

@@ -342,6 +342,12 @@ public class UIResultClear : UIController
 	private	void	OnPushSNS()
 	{
 		App.UI.SNSMenu.Open();
+		App.UI.SNSMenu.SetCloseButtonCallbackTarget(gameObject, "OnPushCloseSNS");
+	}
+
+	public void OnPushCloseSNS()
+	{
+		App.UI.SNSMenu.Close();
 	}
 
 	////////////////////////////////
