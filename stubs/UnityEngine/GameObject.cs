@@ -199,7 +199,8 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
-			foreach (Component c in m_Components.ToArray())
+			// As in Unity, an inactive object receives no messages.
+			if (activeInHierarchy) foreach (Component c in m_Components.ToArray())
 			{
 				if (c is MonoBehaviour mb && !mb.m_Destroyed) received |= Script.Send(mb, methodName, value);
 			}
