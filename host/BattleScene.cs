@@ -12,6 +12,10 @@ public static partial class GameScene
 {
 	public static readonly Vector3 RingScreenCenter = new Vector3(320f, 440f, 0f);
 
+	// The rival's ring shares the player's ring's place in the world (a ring puts itself there on Awake); its camera
+	// shows it small at the rival frame, 420 px above. Its balls have no collider, so a shot touches only the player's.
+	const float RivalRingScale = 0.3f;
+
 	// The stock path, front slot first, as offsets in pixels from the ring's centre.
 	static readonly Vector2[] StockPath = { new Vector2(0f, 300f), new Vector2(60f, 330f), new Vector2(120f, 350f), new Vector2(180f, 362f), new Vector2(240f, 370f), new Vector2(300f, 375f) };
 
@@ -23,6 +27,9 @@ public static partial class GameScene
 	{
 		Camera main = GameObject.Find("Main Camera").GetComponent<Camera>();
 		Resources.RegisterPrefab("Circle3Match/Ball", BallPrefab());
+		GameObject rivalBall = BallPrefab();
+		UnityEngine.Object.DestroyImmediate(rivalBall.GetComponent<SphereCollider>());
+		Resources.RegisterPrefab("Circle3Match/RivalBall", rivalBall);
 
 		GameObject root = new GameObject("GameUI");
 		GameUI ui = root.AddComponent<GameUI>();
@@ -37,7 +44,12 @@ public static partial class GameScene
 		}
 		Func<Vector2, Vector3> onMain = p => main.ScreenToWorldPoint(ringCamera.WorldToScreenPoint(new Vector3(p.x, p.y, 0f)));
 
+		Camera rivalCamera = root.transform.Find("RivalCircleCamera").GetComponent<Camera>();
+		rivalCamera.orthographicSize = Screen.height / 2f / RivalRingScale;
+		rivalCamera.transform.position = new Vector3(320f - RingScreenCenter.x, 60f - RingScreenCenter.y, -100f) / RivalRingScale;
+
 		Child(root, "Circle", typeof(Circle)).tag = "Circle";
+		Child(root, "RivalCircle", typeof(RivalCircle)).tag = "RivalCircle";
 		for (int i = 0; i < StockPath.Length; i++)
 		{
 			GameObject point = Child(root, "Ball Stock Point " + i);

@@ -247,7 +247,8 @@ public class HostRunner
 	}
 
 	// The player's ring as the screen shows it: ball ids clockwise from the top, where a shot lands (^ marks the slot
-	// the ghost shows), and the id of the shooter's next ball (0-3 colours, 5 item, 6 block, 7 blast).
+	// the ghost shows), and the id of the shooter's next ball (0-3 colours, 5 item, 6 block, 7 blast); in versus also
+	// the rival's ring as its moves are replayed.
 	void ShowRing()
 	{
 		GameObject tagged = GameObject.FindGameObjectWithTag("Circle");
@@ -256,18 +257,29 @@ public class HostRunner
 		{
 			return;
 		}
-		List<Ball> balls = new List<Ball>(circle.balls);
-		if (circle.ghostBall.gameObject.activeSelf)
-		{
-			balls.Add(circle.ghostBall);
-		}
-		balls.Sort((a, b) => Clockwise(a).CompareTo(Clockwise(b)));
-		m_Output.WriteLine("ring " + string.Join(" ", balls.ConvertAll(b => b.isGhost ? "^" : b.id.ToString())));
+		m_Output.WriteLine("ring " + Ids(circle, circle.ghostBall.gameObject.activeSelf));
 		Shooter shooter = (Shooter)UnityEngine.Object.FindObjectOfType(typeof(Shooter));
 		if (shooter != null && shooter.GetCurrentBall() != null)
 		{
 			m_Output.WriteLine("next " + shooter.GetCurrentBall().id);
 		}
+		tagged = GameObject.FindGameObjectWithTag("RivalCircle");
+		Circle rival = tagged != null ? tagged.GetComponent<Circle>() : null;
+		if (App.GameControl.IsMultiPlaying && rival != null && rival.balls != null)
+		{
+			m_Output.WriteLine("rival " + Ids(rival, false));
+		}
+	}
+
+	static string Ids(Circle circle, bool ghost)
+	{
+		List<Ball> balls = new List<Ball>(circle.balls);
+		if (ghost)
+		{
+			balls.Add(circle.ghostBall);
+		}
+		balls.Sort((a, b) => Clockwise(a).CompareTo(Clockwise(b)));
+		return string.Join(" ", balls.ConvertAll(b => b.isGhost ? "^" : b.id.ToString()));
 	}
 
 	static float Clockwise(Ball ball)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -108,6 +109,16 @@ public class AppStateGame : State<ApplicationManager>
 		// A BattleManager kept from the last game sits in WAIT; INIT sets up the status for this one.
 		BattleManager.GetInstance().ChangeState(BattleManager.STATE.INIT);
 
+		if (m_Multi)
+		{
+			// The rival's ring starts empty and takes the rival's board from its first RESET, sent
+			// once the battle has started.
+			Circle rival = GameObject.FindGameObjectWithTag("RivalCircle").GetComponent<Circle>();
+			rival.balls = new LinkedList<Ball>();
+			rival.rivalFlag = true;
+			BattleManager.GetInstance().onBattleStarted += SendFirstCircle;
+		}
+
 		m_Circle = GameObject.FindGameObjectWithTag("Circle").GetComponent<Circle>();
 		m_Circle.onHitDeletage += HandleHit;
 		m_Circle.onAddDelegate += HandleAdd;
@@ -164,6 +175,16 @@ public class AppStateGame : State<ApplicationManager>
 		}
 		m_Circle.balls.Clear();
 		m_Circle.ghostBall.gameObject.SetActive(false);
+		BattleManager.GetInstance().onBattleStarted -= SendFirstCircle;
+		if (m_Multi)
+		{
+			Circle rival = GameObject.FindGameObjectWithTag("RivalCircle").GetComponent<Circle>();
+			foreach (Ball ball in rival.balls)
+			{
+				Destroy(ball.gameObject);
+			}
+			rival.balls.Clear();
+		}
 		Destroy(m_Shooter.gameObject);
 		SetWarning(0, false);
 		App.Sound.StopBGM("PLAYING", 1f);
@@ -184,6 +205,11 @@ public class AppStateGame : State<ApplicationManager>
 	public void ResumeGame()
 	{
 		m_Paused = false;
+	}
+
+	private void SendFirstCircle()
+	{
+		Raise(NextShooterBallSet, new NextShooterBallSetEventArgs(m_Circle));
 	}
 
 	private void StartPlay()

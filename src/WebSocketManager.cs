@@ -132,6 +132,11 @@ public class WebSocketManager : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		Finalize();
+	}
+
 	private void Update()
 	{
 		Link link = m_Link;

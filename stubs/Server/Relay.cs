@@ -38,10 +38,12 @@ public sealed class Relay
 	readonly object m_Lock = new object();
 	readonly List<Room> m_Rooms = new List<Room>();
 	int m_LastMember, m_LastRoom;
+	// Stopping the server drops the connections still open, so it need not wait for them.
+	CancellationToken m_Stopping;
 
 	public static void Map(WebApplication app)
 	{
-		Relay relay = new Relay();
+		Relay relay = new Relay { m_Stopping = app.Lifetime.ApplicationStopping };
 		app.Map("/pvp", relay.Accept);
 	}
 
@@ -56,7 +58,7 @@ public sealed class Relay
 		try
 		{
 			string text;
-			while ((text = await ReceiveText(member.Socket)) != null)
+			while ((text = await ReceiveText(member.Socket, m_Stopping)) != null)
 			{
 				await Handle(member, text);
 			}
@@ -72,13 +74,13 @@ public sealed class Relay
 		}
 	}
 
-	static async Task<string> ReceiveText(WebSocket socket)
+	static async Task<string> ReceiveText(WebSocket socket, CancellationToken stopping)
 	{
 		byte[] buffer = new byte[8192];
 		MemoryStream text = new MemoryStream();
 		while (true)
 		{
-			WebSocketReceiveResult result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+			WebSocketReceiveResult result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), stopping);
 			if (result.MessageType == WebSocketMessageType.Close)
 			{
 				return null;

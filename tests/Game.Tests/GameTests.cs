@@ -34,7 +34,7 @@ public class GameTests
 	}
 
 	// Lays the ring out (ids in ring order) and drags it round so the next shot lands between its last and first ball.
-	static void SetRing(TestGame game, params int[] ids)
+	internal static void SetRing(TestGame game, params int[] ids)
 	{
 		Circle circle = Ring;
 		foreach (Ball ball in circle.balls)
@@ -65,7 +65,7 @@ public class GameTests
 	}
 
 	// A tap shoots the shooter's front ball, made the given colour first (-1 keeps it).
-	static void Shoot(TestGame game, int id, float wait = 2f)
+	internal static void Shoot(TestGame game, int id, float wait = 2f)
 	{
 		if (id >= 0)
 		{
