@@ -221,13 +221,14 @@ public class MatchingController : Singleton<MatchingController>
 	/// </summary>
 	private void OnClose()
 	{
-		if (m_Phase == PHASE.BATTLE || m_Phase == PHASE.SYNC)
+		if (m_Phase == PHASE.SYNC)
+		{
+			m_RivalLeft = true;
+			FinishSync(m_RivalScore);
+		}
+		else if (m_Phase == PHASE.BATTLE)
 		{
 			OnRivalLeft();
-			if (m_Phase == PHASE.SYNC)
-			{
-				FinishSync(m_RivalScore);
-			}
 		}
 		else if (m_Phase != PHASE.NONE)
 		{
@@ -242,7 +243,12 @@ public class MatchingController : Singleton<MatchingController>
 		{
 			Join();
 		}
-		else if (m_Phase == PHASE.BATTLE || m_Phase == PHASE.SYNC)
+		else if (m_Phase == PHASE.SYNC)
+		{
+			// Gone after posting the result, or before: the next answer tells.
+			m_RivalLeft = true;
+		}
+		else if (m_Phase == PHASE.BATTLE)
 		{
 			m_RivalLeft = true;
 			GameController.RivalDisconnect = true;

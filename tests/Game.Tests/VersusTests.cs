@@ -42,9 +42,9 @@ sealed class RawRival : IDisposable
 	}
 
 	// A move as BattleManager fills it: type 0 DROP, 1 DROP_ITEM, 2 RESET, 3 BURST.
-	public void Move(int seq, int type, int score, int[] balls, int dropIndex = 0, int dropBall = 0, int block = 0)
+	public void Move(int seq, int type, int score, int[] balls, int dropIndex = 0, int dropBall = 0, int block = 0, int hitBall = 0)
 	{
-		JsonObject msg = new JsonObject { ["txt"] = "", ["time"] = 1, ["seq"] = seq, ["score"] = score, ["dropidx"] = dropIndex, ["dropball"] = dropBall, ["hitball"] = 0, ["droprot"] = 0, ["balls"] = new JsonArray(balls.Select(b => (JsonNode)b).ToArray()), ["rot"] = 0, ["block"] = block, ["type"] = type, ["burst"] = false };
+		JsonObject msg = new JsonObject { ["txt"] = "", ["time"] = 1, ["seq"] = seq, ["score"] = score, ["dropidx"] = dropIndex, ["dropball"] = dropBall, ["hitball"] = hitBall, ["droprot"] = 0, ["balls"] = new JsonArray(balls.Select(b => (JsonNode)b).ToArray()), ["rot"] = 0, ["block"] = block, ["type"] = type, ["burst"] = false };
 		Send(4, new JsonObject { ["roomid"] = m_Room, ["msg"] = msg });
 	}
 
@@ -161,17 +161,20 @@ public class VersusTests
 			game.Until(() => bob.Moves.Count == 1);
 			Assert.True((int)bob.Moves[0]["type"] == 2 && bob.Moves[0]["balls"].AsArray().Count == 15);
 
-			// Bob's board, a drop after its last ball, two drops that arrive out of order, an attack.
+			// Bob's board, a drop after its last ball, two drops that arrive out of order, an item on colour 2, an attack.
 			bob.Move(1, 2, 0, new[] { 0, 1, 2, 0, 1, 2 });
 			bob.Move(2, 0, 0, new int[1], 6, 3);
 			Settle(game);
 			bob.Move(4, 0, 40, new int[1], 0, 1);
 			bob.Move(3, 0, 30, new int[1], 0, 0);
 			Settle(game);
-			bob.Move(5, 2, 50, new int[1], 0, 0, 1);
-			Settle(game);
 			Assert.Equal(new[] { 1, 0, 0, 1, 2, 0, 1, 2, 3 }, RivalRing.balls.Select(b => b.id));
-			Assert.Equal(50, BattleManager.GetInstance().rivalScore);
+			bob.Move(5, 1, 50, new int[1], 4, 5, 0, 2);
+			bob.Move(6, 2, 60, new int[1], 0, 0, 1);
+			Settle(game);
+			Settle(game);
+			Assert.Equal(new[] { 1, 0, 0, 1, 0, 1, 3 }, RivalRing.balls.Select(b => b.id));
+			Assert.Equal(60, BattleManager.GetInstance().rivalScore);
 
 			// A run of three whose gap closes on another: a chain, which sends an attack.
 			GameTests.SetRing(game, 2, 2, 1, 0, 0, 1, 1);
