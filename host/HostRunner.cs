@@ -221,6 +221,13 @@ public class HostRunner
 				m_Output.WriteLine("label " + PathOf(label.transform) + ": " + label.text.Replace("\n", "\\n"));
 			}
 		}
+		foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType(typeof(UISprite)))
+		{
+			if (!string.IsNullOrEmpty(sprite.spriteName))
+			{
+				m_Output.WriteLine("sprite " + PathOf(sprite.transform) + ": " + sprite.spriteName);
+			}
+		}
 		foreach (WebViewObject view in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
 		{
 			if (view.Visible)
