@@ -240,6 +240,10 @@ public class UIRanking : UIController
 			
 			UpdateMyScore();
 			{
+				foreach (GameObject icon in m_MyTrackRecords)
+				{
+					NGUITools.SetActive(icon, false);
+				}
 				int my_track_record = (int)SaveData.SystemSaveData.TrackRecord;
 				
 				// A saved value outside 0 to 10 lights no icon.
