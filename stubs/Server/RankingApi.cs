@@ -70,7 +70,13 @@ public static class RankingApi
 				rows[rank.ToString(CultureInfo.InvariantCulture)] = new JsonObject { ["userName"] = line.UserName, ["score"] = line.Score, ["data"] = line.Data };
 			}
 		}
-		JsonObject rankingData = new JsonObject { ["rankingData"] = rows, ["userRanking"] = userRank };
+		JsonObject rankingData = new JsonObject { ["rankingData"] = rows };
+		// The client reads the weekly rank unguarded (0: not ranked), but the total one only when it is there: a
+		// total rank of 0 would show ranks 1..49 as the caller's window.
+		if (userRank > 0 || term != RankingStore.TOTAL)
+		{
+			rankingData["userRanking"] = userRank;
+		}
 		return ServerApp.JsonReply(new JsonObject { ["status"] = true, ["rankingData"] = rankingData });
 	}
 
