@@ -23,9 +23,10 @@ sealed class TestGame : IDisposable
 	}
 
 	// A new launch: the game's statics as a fresh process has them, the host's boot, frames until the first screen.
-	public void Launch()
+	// Another player is another device: a prefs file of its own, so another user key.
+	public void Launch(string player = "")
 	{
-		PlayerPrefs.FilePath = m_Prefs;
+		PlayerPrefs.FilePath = m_Prefs + player;
 		SaveData.SystemSaveData = new SaveData.SystemSaveField();
 		CustomSaveData.save_field = new CustomSaveData.CustomSaveField();
 		UIManager.InterstitialState = UIManager.INTERSTITIAL_STATE.DISABLE;
@@ -66,7 +67,9 @@ sealed class TestGame : IDisposable
 	{
 		m_Server.StopAsync().Wait();
 		((IDisposable)m_Server).Dispose();
-		File.Delete(m_Prefs);
-		File.Delete(m_Prefs + ".ranking");
+		foreach (string file in Directory.GetFiles(Path.GetDirectoryName(m_Prefs), Path.GetFileName(m_Prefs) + "*"))
+		{
+			File.Delete(file);
+		}
 	}
 }
