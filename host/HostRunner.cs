@@ -234,6 +234,13 @@ public class HostRunner
 				m_Output.WriteLine("label " + PathOf(font.transform) + ": " + font.text);
 			}
 		}
+		foreach (UISprite sprite in UnityEngine.Object.FindObjectsOfType(typeof(UISprite)))
+		{
+			if (!string.IsNullOrEmpty(sprite.spriteName))
+			{
+				m_Output.WriteLine("sprite " + PathOf(sprite.transform) + ": " + sprite.spriteName);
+			}
+		}
 		ShowRing();
 		foreach (WebViewObject view in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
 		{
