@@ -49,6 +49,11 @@ namespace UnityEngine
 		{
 			try
 			{
+				// The device's network switch (GAME_NETWORK=off) cuts HTTP as well.
+				if (string.Equals(Environment.GetEnvironmentVariable("GAME_NETWORK"), "off", StringComparison.OrdinalIgnoreCase))
+				{
+					throw new HttpRequestException("Network is unreachable");
+				}
 				HttpResponseMessage r;
 				if (postData == null) r = await s_Client.GetAsync(url);
 				else
