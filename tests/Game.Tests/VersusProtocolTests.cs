@@ -1,16 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
-using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using Xunit;
 
 // Two MatchingControllers in one process against the server stand-in on a free port, at the protocol level.
 public sealed class VersusProtocolTests : IDisposable
 {
-	readonly WebApplication m_Server;
+	// Only its server: no host.
+	readonly TestGame m_Server = new TestGame("DISABLE");
 	readonly List<MatchingController> m_Players = new List<MatchingController>();
 
 	public VersusProtocolTests()
@@ -18,9 +17,6 @@ public sealed class VersusProtocolTests : IDisposable
 		EngineLoop.Clear();
 		CustomSaveData.save_field = new CustomSaveData.CustomSaveField();
 		GameController.PlayerBurstFlag = GameController.RivalBurstFlag = GameController.RivalDisconnect = false;
-		m_Server = ServerApp.Create(0, Path.Combine(Path.GetTempPath(), "ranking-" + Guid.NewGuid() + ".json"), "DISABLE");
-		m_Server.StartAsync().Wait();
-		Environment.SetEnvironmentVariable("GAME_API_URL", m_Server.Urls.First());
 	}
 
 	public void Dispose()
@@ -29,8 +25,7 @@ public sealed class VersusProtocolTests : IDisposable
 		{
 			player.Reset();
 		}
-		m_Server.StopAsync(new CancellationTokenSource(3000).Token).Wait();
-		Environment.SetEnvironmentVariable("GAME_API_URL", null);
+		m_Server.Dispose();
 		Environment.SetEnvironmentVariable("GAME_DEVICE_LOCATION", null);
 		EngineLoop.Clear();
 	}
