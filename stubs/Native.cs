@@ -19,7 +19,7 @@ public static class Native
 		Debug.Log("Native: " + line);
 	}
 
-	static bool NetworkOn()
+	internal static bool NetworkOn()
 	{
 		return !string.Equals(Environment.GetEnvironmentVariable("GAME_NETWORK"), "off", StringComparison.OrdinalIgnoreCase);
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the native web view plug-in (WebViewObject): keeps the URL, margins and visibility; nothing is loaded or drawn.
+// Stand-in for the native web view plug-in (WebViewObject): keeps the URL and visibility; nothing is loaded or drawn.
 using System;
 using UnityEngine;
 
@@ -7,10 +7,6 @@ public class WebViewObject : MonoBehaviour
 	Action<string> m_Callback;
 
 	public string Url { get; private set; }
-	public int MarginLeft { get; private set; }
-	public int MarginTop { get; private set; }
-	public int MarginRight { get; private set; }
-	public int MarginBottom { get; private set; }
 	public bool Visible { get; private set; }
 
 	public void Init(Action<string> callback)
@@ -23,12 +19,9 @@ public class WebViewObject : MonoBehaviour
 		Url = url;
 	}
 
+	// Nothing is drawn, so the margins have no use.
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
-		MarginLeft = left;
-		MarginTop = top;
-		MarginRight = right;
-		MarginBottom = bottom;
 	}
 
 	public void SetVisibility(bool visible)

@@ -6,7 +6,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
 	public enum EaseType { linear, easeInCubic, easeInQuint, easeOutExpo, easeOutBack, easeOutElastic }
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	enum Kind { Move, Scale, Value, Punch, Shake, Color }
 

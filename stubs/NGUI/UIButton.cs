@@ -27,7 +27,7 @@ public class UIButtonMessage : MonoBehaviour
 	public GameObject target;
 	public string functionName;
 
-	// What NGUI's camera sends to the touched button; the host calls it for a click.
+	// What NGUI's camera sends to the touched button; tests call it for a click.
 	public void OnClick()
 	{
 		if (!enabled || !gameObject.activeInHierarchy || string.IsNullOrEmpty(functionName)) return;

@@ -1,19 +1,16 @@
 // Stand-in for Unity's legacy Animation (clips and states that play for their length) and ParticleSystem/ParticleEmitter (alive for their timings); nothing moves or is drawn.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public class AnimationClip : Object
 	{
 		public WrapMode wrapMode;
 
-		public AnimationClip() : this("", 1f) { }
-
-		// Stub-only: a clip of the given length in seconds (a blank clip lasts 1 second).
+		// Stub-only: a clip of the given length in seconds.
 		public AnimationClip(string name, float length)
 		{
 			this.name = name;
@@ -30,21 +27,17 @@ namespace UnityEngine
 		internal AnimationClip m_Clip;
 		internal float m_Speed = 1f;
 		internal WrapMode m_WrapMode;
-		[NonSerialized] internal Animation m_Owner;
 		[NonSerialized] bool m_Playing;
 		[NonSerialized] float m_Time0;
 		[NonSerialized] double m_T0;
 
-		public string name { get { return m_Name; } set { m_Name = value; } }
-		public AnimationClip clip { get { return m_Clip; } }
 		public float length { get { return m_Clip.length; } }
-		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
 
 		WrapMode Wrap
 		{
 			get
 			{
-				WrapMode w = m_WrapMode != WrapMode.Default ? m_WrapMode : m_Owner != null && m_Owner.wrapMode != WrapMode.Default ? m_Owner.wrapMode : m_Clip.wrapMode;
+				WrapMode w = m_WrapMode != WrapMode.Default ? m_WrapMode : m_Clip.wrapMode;
 				return w == WrapMode.Default ? WrapMode.Once : w;
 			}
 		}
@@ -67,11 +60,7 @@ namespace UnityEngine
 			m_T0 = EngineLoop.s_Time;
 		}
 
-		public bool enabled
-		{
-			get { Tick(); return m_Playing; }
-			set { Rebase(); m_Playing = value; }
-		}
+		public bool enabled { get { Tick(); return m_Playing; } }
 
 		public float speed { get { return m_Speed; } set { Rebase(); m_Speed = value; } }
 
@@ -82,18 +71,9 @@ namespace UnityEngine
 				Tick();
 				return m_Playing ? m_Time0 + (float)(EngineLoop.s_Time - m_T0) * m_Speed : m_Time0;
 			}
-			set
-			{
-				m_Time0 = value;
-				m_T0 = EngineLoop.s_Time;
-			}
 		}
 
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } }
 
 		internal void Start()
 		{
@@ -110,36 +90,22 @@ namespace UnityEngine
 		}
 	}
 
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
-		public AnimationClip clip;
 		public bool playAutomatically = true;
-		public WrapMode wrapMode = WrapMode.Default;
 		List<AnimationState> m_States = new List<AnimationState>();
 
-		AnimationState State(string name)
-		{
-			AnimationState s = m_States.Find(x => x.m_Name == name);
-			if (s != null) s.m_Owner = this;
-			return s;
-		}
+		AnimationState State(string name) { return m_States.Find(x => x.m_Name == name); }
 
 		public AnimationState this[string name] { get { return State(name); } }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			m_States.RemoveAll(x => x.m_Name == newName);
-			m_States.Add(new AnimationState { m_Name = newName, m_Clip = clip, m_WrapMode = clip.wrapMode, m_Owner = this });
+			m_States.Add(new AnimationState { m_Name = newName, m_Clip = clip, m_WrapMode = clip.wrapMode });
 		}
 
 		public AnimationClip GetClip(string name) { AnimationState s = State(name); return s != null ? s.m_Clip : null; }
-
-		public bool Play()
-		{
-			if (clip == null) return false;
-			if (State(clip.name) == null) AddClip(clip, clip.name);
-			return Play(clip.name);
-		}
 
 		public bool Play(string animation)
 		{
@@ -158,8 +124,6 @@ namespace UnityEngine
 
 		public void Stop() { foreach (AnimationState s in m_States) s.Stop(); }
 
-		public void Stop(string name) { State(name)?.Stop(); }
-
 		public bool IsPlaying(string name)
 		{
 			AnimationState s = State(name);
@@ -170,24 +134,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (AnimationState s in m_States)
-				{
-					s.m_Owner = this;
-					if (s.enabled) return true;
-				}
+				foreach (AnimationState s in m_States) if (s.enabled) return true;
 				return false;
 			}
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			foreach (AnimationState s in m_States) s.m_Owner = this;
-			return m_States.ToArray().GetEnumerator();
-		}
-
-		internal override void EngineEnable(bool on)
-		{
-			if (on && playAutomatically && clip != null && !isPlaying) Play();
 		}
 	}
 
@@ -202,9 +151,7 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		[NonSerialized] double m_PlayT = -1, m_StopT = -1;
 
-		double Now { get { return EngineLoop.s_Time; } }
-
-		public bool isPlaying { get { return m_PlayT >= 0 && m_StopT < 0 && (loop || Now < m_PlayT + duration - 1e-6); } }
+		public bool isPlaying { get { return m_PlayT >= 0 && m_StopT < 0 && (loop || EngineLoop.s_Time < m_PlayT + duration - 1e-6); } }
 
 		IEnumerable<ParticleSystem> Tree(bool withChildren)
 		{
@@ -216,19 +163,14 @@ namespace UnityEngine
 			foreach (ParticleSystem p in Tree(withChildren))
 			{
 				if (p.isPlaying) continue;
-				p.m_PlayT = Now;
+				p.m_PlayT = EngineLoop.s_Time;
 				p.m_StopT = -1;
 			}
 		}
 
 		public void Stop(bool withChildren = true)
 		{
-			foreach (ParticleSystem p in Tree(withChildren)) if (p.isPlaying) p.m_StopT = Now;
-		}
-
-		public void Clear(bool withChildren = true)
-		{
-			foreach (ParticleSystem p in Tree(withChildren)) if (!p.isPlaying) p.m_PlayT = p.m_StopT = -1;
+			foreach (ParticleSystem p in Tree(withChildren)) if (p.isPlaying) p.m_StopT = EngineLoop.s_Time;
 		}
 
 		// Alive while playing, then until the last particles' lifetime has passed.
@@ -239,7 +181,7 @@ namespace UnityEngine
 				if (p.m_PlayT < 0) continue;
 				if (p.m_StopT < 0 && p.loop) return true;
 				double end = p.m_StopT >= 0 ? p.m_StopT + p.startLifetime : p.m_PlayT + p.duration + p.startLifetime;
-				if (Now < end - 1e-6) return true;
+				if (EngineLoop.s_Time < end - 1e-6) return true;
 			}
 			return false;
 		}

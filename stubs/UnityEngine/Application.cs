@@ -5,7 +5,7 @@ using System.Threading;
 
 namespace UnityEngine
 {
-	public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, Unknown = 40 }
+	public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23 }
 
 	public static class Application
 	{
@@ -45,17 +45,13 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("Log", message); }
-		public static void Log(object message, Object context) { Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning", message); }
 
 		public static void LogError(object message)
 		{
 			Interlocked.Increment(ref ErrorCount);
 			Write("Error", message);
 		}
-
-		public static void LogError(object message, Object context) { LogError(message); }
 
 		public static void LogException(Exception exception)
 		{

@@ -20,22 +20,11 @@ namespace UnityEngine
 		public Renderer renderer { get { return m_GameObject.renderer; } }
 		public Camera camera { get { return m_GameObject.camera; } }
 		public Collider collider { get { return m_GameObject.collider; } }
-		public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
-		public AudioSource audio { get { return m_GameObject.audio; } }
-		public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
-		public ParticleEmitter particleEmitter { get { return m_GameObject.particleEmitter; } }
 
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -80,12 +69,10 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
 			MethodInfo[] m = Script.Find(GetType(), methodName);
-			MethodInfo mi = value != null && m[1] != null ? m[1] : m[0] ?? m[1];
+			MethodInfo mi = m[0] ?? m[1];
 			if (mi == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started! (" + GetType().Name + ")");
@@ -94,7 +81,7 @@ namespace UnityEngine
 			IEnumerator e;
 			try
 			{
-				e = mi.Invoke(this, mi.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
+				e = mi.Invoke(this, mi.GetParameters().Length == 1 ? new object[1] : null) as IEnumerator;
 			}
 			catch (TargetInvocationException ex)
 			{
@@ -212,15 +199,10 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+		public Type m_Type;
+		public RequireComponent(Type requiredComponent) { m_Type = requiredComponent; }
 	}
 }

@@ -1,21 +1,15 @@
 // Stand-in for UnityEngine.Camera: an orthographic projection over the whole screen; nothing is rendered.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { SolidColor = 2, Depth = 3 }
 
 	public class Camera : Behaviour
 	{
-		float m_Aspect = -1f;
-
 		public float orthographicSize = 5f;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public CameraClearFlags clearFlags;
 		public float nearClipPlane = 0.3f;
 
-		public float aspect
-		{
-			get { return m_Aspect > 0f ? m_Aspect : (float)Screen.width / Screen.height; }
-			set { m_Aspect = value; }
-		}
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		// The active enabled camera tagged "MainCamera".
 		public static Camera main

@@ -129,12 +129,7 @@ namespace UnityEngine
 			if (s_Loading || c.m_Destroyed) return;
 			if (!c.m_GameObject.IsLive)
 			{
-				if (c is MonoBehaviour mb && mb.m_Coroutines.Count > 0) mb.StopAllCoroutines();
-				if (c.m_EnabledLive)
-				{
-					c.m_EnabledLive = false;
-					c.EngineEnable(false);
-				}
+				Disable(c);
 				return;
 			}
 			if (!c.m_Awoken)

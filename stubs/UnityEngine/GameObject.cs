@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.GameObject: components, activation, tags, Find, SendMessage and blank placeholders for scene fields.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -87,10 +86,7 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-				{
-					if (req != null && GetComponent(req) == null) AddComponent(req);
-				}
+				if (r.m_Type != null && GetComponent(r.m_Type) == null) AddComponent(r.m_Type);
 			}
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
@@ -124,8 +120,7 @@ namespace UnityEngine
 					child.transform.SetParentLocal(owner.transform);
 					v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft);
 				}
-				else if (ft == typeof(Texture)) v = new Texture2D(1, 1);
-				else if (ft == typeof(Material) || ft == typeof(Shader) || ft == typeof(Texture2D) || ft == typeof(AudioClip)) v = NewInstance(ft);
+				else if (ft == typeof(Shader)) v = new Shader();
 				if (v != null) f.SetValue(target, v);
 			}
 		}
@@ -137,12 +132,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return GetComponent(typeof(T)) is T r ? r : default(T); }
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components) if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
-		}
 
 		public Component[] GetComponents(Type type)
 		{
@@ -189,10 +178,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{

@@ -31,17 +31,13 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
 
-		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-
 		public static Object Instantiate(Object original) { return Clone(original, null, null); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
-			if (Alive(obj)) EngineLoop.s_PendingDestroy.Add(new KeyValuePair<Object, double>(obj, EngineLoop.s_Time + t));
+			if (Alive(obj)) EngineLoop.s_PendingDestroy.Add(new KeyValuePair<Object, double>(obj, EngineLoop.s_Time));
 		}
 
 		public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
@@ -79,15 +75,7 @@ namespace UnityEngine
 		{
 			if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<Object, Object>();
-			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-			if (src == null)
-			{
-				Object copy = (Object)NewInstance(original.GetType());
-				CopyFields(original, copy, map);
-				copy.m_Destroyed = false;
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			var pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject root = CloneGo(src, null, map, pairs);
 			root.name = src.name + "(Clone)";
@@ -188,8 +176,7 @@ namespace UnityEngine
 	internal static class Reflect
 	{
 		const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		static readonly Dictionary<Type, FieldInfo[]> s_Copied = new Dictionary<Type, FieldInfo[]>();
-		static readonly Dictionary<Type, FieldInfo[]> s_Serialized = new Dictionary<Type, FieldInfo[]>();
+		static readonly Dictionary<Type, FieldInfo[]> s_Copied = new Dictionary<Type, FieldInfo[]>(), s_Serialized = new Dictionary<Type, FieldInfo[]>();
 
 		internal static bool IsStub(Type t) { return t.Assembly == typeof(Object).Assembly; }
 
@@ -212,35 +199,25 @@ namespace UnityEngine
 		}
 
 		// Fields Instantiate copies: Unity's serialized fields for program types, every field but [NonSerialized] ones for stand-ins.
-		internal static FieldInfo[] CopiedFields(Type type)
+		internal static FieldInfo[] CopiedFields(Type type) { return Fields(s_Copied, type, true); }
+
+		// Unity's serialized fields of a type (public or [SerializeField], not static/readonly/[NonSerialized]).
+		internal static FieldInfo[] SerializedFields(Type type) { return Fields(s_Serialized, type, false); }
+
+		static FieldInfo[] Fields(Dictionary<Type, FieldInfo[]> cache, Type type, bool copied)
 		{
-			lock (s_Copied)
+			lock (cache)
 			{
-				if (s_Copied.TryGetValue(type, out FieldInfo[] r)) return r;
+				if (cache.TryGetValue(type, out FieldInfo[] r)) return r;
 				var list = new List<FieldInfo>();
 				for (Type t = type; !IsBase(t); t = t.BaseType)
 				{
 					foreach (FieldInfo f in t.GetFields(Inst))
 					{
-						if (IsStub(t) ? (!f.IsStatic && !f.IsLiteral && !f.IsNotSerialized) : IsUserSerialized(f)) list.Add(f);
+						if (copied && IsStub(t) ? (!f.IsStatic && !f.IsLiteral && !f.IsNotSerialized) : IsUserSerialized(f)) list.Add(f);
 					}
 				}
-				return s_Copied[type] = list.ToArray();
-			}
-		}
-
-		// Unity's serialized fields of a type (public or [SerializeField], not static/readonly/[NonSerialized]).
-		internal static FieldInfo[] SerializedFields(Type type)
-		{
-			lock (s_Serialized)
-			{
-				if (s_Serialized.TryGetValue(type, out FieldInfo[] r)) return r;
-				var list = new List<FieldInfo>();
-				for (Type t = type; !IsBase(t); t = t.BaseType)
-				{
-					foreach (FieldInfo f in t.GetFields(Inst)) if (IsUserSerialized(f)) list.Add(f);
-				}
-				return s_Serialized[type] = list.ToArray();
+				return cache[type] = list.ToArray();
 			}
 		}
 	}

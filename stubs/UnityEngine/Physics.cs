@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		// Distance along the ray to the hit, or -1.
 		internal virtual float Cast(Ray ray) { return -1f; }
-		internal virtual Vector3 Closest(Vector3 p) { return transform.position; }
 	}
 
 	public class SphereCollider : Collider
@@ -33,13 +32,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal override Vector3 Closest(Vector3 p)
-		{
-			Vector3 c = WorldCenter, d = p - c;
-			float r = WorldRadius;
-			return d.magnitude <= r ? p : c + d.normalized * r;
-		}
-
 		internal override float Cast(Ray ray)
 		{
 			Vector3 oc = ray.origin - WorldCenter;
@@ -55,7 +47,7 @@ namespace UnityEngine
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		internal override Vector3 Closest(Vector3 p)
+		internal Vector3 Closest(Vector3 p)
 		{
 			Vector3 l = transform.InverseTransformPoint(p), h = size * 0.5f;
 			var c = new Vector3(Mathf.Clamp(l.x, center.x - h.x, center.x + h.x), Mathf.Clamp(l.y, center.y - h.y, center.y + h.y), Mathf.Clamp(l.z, center.z - h.z, center.z + h.z));
@@ -84,14 +76,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Rigidbody : Component { }
-
-	public class Collision
-	{
-		public Collider collider { get; internal set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-	}
+	public class Collision { }
 
 	public struct RaycastHit
 	{
@@ -103,9 +88,8 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		public int value { get; set; }
+		public int value { get; }
 		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int mask) { return new LayerMask { value = mask }; }
 	}
 
 	public static class Physics
@@ -165,14 +149,14 @@ namespace UnityEngine
 				float r = s.WorldRadius + so.WorldRadius;
 				return (so.WorldCenter - c).sqrMagnitude < r * r;
 			}
-			return o is BoxCollider && (o.Closest(c) - c).sqrMagnitude < s.WorldRadius * s.WorldRadius;
+			return o is BoxCollider b && (b.Closest(c) - c).sqrMagnitude < s.WorldRadius * s.WorldRadius;
 		}
 
 		// Like Unity, disabled scripts get collision messages too.
 		static void Notify(Collider self, Collider other)
 		{
 			if (self.m_Destroyed || other.m_Destroyed) return;
-			var col = new Collision { collider = other };
+			var col = new Collision();
 			foreach (Component c in self.m_GameObject.m_Components.ToArray())
 			{
 				if (!(c is MonoBehaviour mb) || mb.m_Destroyed || mb.m_Script.OnCollisionEnter == null) continue;
@@ -204,16 +188,6 @@ namespace UnityEngine
 				any = true;
 			}
 			return any;
-		}
-
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(ray, out RaycastHit h, distance, layerMask);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)

@@ -52,14 +52,11 @@ namespace UnityEngine
 			}
 		}
 
-		static void Remove(string key)
+		public static void SetString(string key, string value)
 		{
 			Data.i.Remove(key);
-			Data.s.Remove(key);
+			Data.s[key] = value ?? "";
 		}
-
-		public static void SetInt(string key, int value) { Remove(key); Data.i[key] = value; }
-		public static void SetString(string key, string value) { Remove(key); Data.s[key] = value ?? ""; }
 		public static int GetInt(string key, int defaultValue = 0) { return Data.i.TryGetValue(key, out int v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Data.s.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return Data.i.ContainsKey(key) || Data.s.ContainsKey(key); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering types (Renderer, Material, Shader, Texture, TextMesh, Gizmos, GUI): they keep their values; nothing is drawn.
+// Stand-in for Unity's rendering types (Renderer, Material, Shader, Texture2D, TextMesh, Gizmos, GUI): they keep their values; nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -26,8 +26,6 @@ namespace UnityEngine
 		public Shader shader;
 		public Color color = Color.white;
 
-		Material() { }
-
 		public Material(Shader shader) { this.shader = shader; }
 
 		public Material(Material source)
@@ -40,27 +38,11 @@ namespace UnityEngine
 
 	public class Shader : Object { }
 
-	public class Texture : Object
-	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
-	}
-
-	public class Texture2D : Texture
-	{
-		Texture2D() : this(1, 1) { }
-
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-	}
+	public class Texture2D : Object { }
 
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public static class Gizmos

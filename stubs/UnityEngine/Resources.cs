@@ -61,7 +61,6 @@ namespace UnityEngine
 				}
 			}
 			else if (Reflect.IsStub(t) && !t.IsAbstract) o = (Object)Object.NewInstance(t);
-			else if (t == typeof(Texture)) o = new Texture2D(1, 1);
 			if (o == null) return null;
 			o.name = Path.GetFileName(path);
 			return s_Loaded[key] = o;

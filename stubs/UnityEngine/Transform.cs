@@ -31,16 +31,12 @@ namespace UnityEngine
 			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
 		public Vector3 lossyScale
 		{
 			get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Transform parent
 		{
@@ -71,16 +67,6 @@ namespace UnityEngine
 			m_Parent = p;
 			if (p != null) p.m_Children.Add(this);
 			EngineLoop.RefreshTree(gameObject);
-		}
-
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (t.m_Parent != null) t = t.m_Parent;
-				return t;
-			}
 		}
 
 		public int childCount { get { return m_Children.Count; } }
@@ -120,10 +106,7 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
 
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-		// Both in the object's own axes (Unity's Space.Self default).
-		public void Translate(Vector3 translation) { position += TransformDirection(translation); }
+		// In the object's own axes (Unity's Space.Self default).
 		public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
 	}
 }

@@ -41,19 +41,15 @@ namespace UnityEngine
 
 		public WWW(string url, byte[] postData)
 		{
-			this.url = url;
-			Task.Run(() => Fetch(postData));
+			Task.Run(() => Fetch(url, postData));
 		}
 
-		async Task Fetch(byte[] postData)
+		async Task Fetch(string url, byte[] postData)
 		{
 			try
 			{
 				// The device's network switch (GAME_NETWORK=off) cuts HTTP as well.
-				if (string.Equals(Environment.GetEnvironmentVariable("GAME_NETWORK"), "off", StringComparison.OrdinalIgnoreCase))
-				{
-					throw new HttpRequestException("Network is unreachable");
-				}
+				if (!Native.NetworkOn()) throw new HttpRequestException("Network is unreachable");
 				HttpResponseMessage r;
 				if (postData == null) r = await s_Client.GetAsync(url);
 				else
@@ -75,10 +71,8 @@ namespace UnityEngine
 			m_Done = true;
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return m_Done; } }
 		public string error { get { return m_Done ? m_Error : null; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
 	}
 }

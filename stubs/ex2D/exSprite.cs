@@ -1,4 +1,4 @@
-// Stand-in for ex2D's sprites (exSpriteBase, exSprite, exSpriteFont, exSpriteBorder): keep colour, scale, flip, sprite and text; no mesh is built.
+// Stand-in for ex2D's sprites (exSpriteBase, exSprite, exSpriteFont, exSpriteBorder): keep colour, scale, flip, atlas and text; no mesh is built.
 using UnityEngine;
 
 public class exSpriteBase : MonoBehaviour
@@ -26,7 +26,6 @@ public class exSpriteBase : MonoBehaviour
 public class exSprite : exSpriteBase
 {
 	public exAtlas atlas;
-	public int index = -1;
 
 	public void SetSprite(exAtlas atlas, int index, bool useTextureOffset)
 	{
@@ -35,7 +34,6 @@ public class exSprite : exSpriteBase
 			Debug.LogWarning("exSprite.SetSprite: no element " + index + " in atlas " + (atlas != null ? atlas.name : "null"));
 		}
 		this.atlas = atlas;
-		this.index = index;
 	}
 }
 
