@@ -146,13 +146,11 @@ namespace UnityEngine
 			}
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		public static Quaternion LookRotation(Vector3 forward)
 		{
 			Vector3 f = forward.normalized;
 			if (f == Vector3.zero) return identity;
-			Vector3 r = Vector3.Cross(upwards, f);
+			Vector3 r = Vector3.Cross(Vector3.up, f);
 			if (r.sqrMagnitude < 1e-10f) return FromToRotation(Vector3.forward, f);
 			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);

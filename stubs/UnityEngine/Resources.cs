@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		internal static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 
 		static string Root
