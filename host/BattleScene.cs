@@ -91,7 +91,6 @@ public static partial class GameScene
 		}
 
 		Animation animation = Child(root, "Kuma", typeof(Animation)).GetComponent<Animation>();
-		animation.playAutomatically = false;
 		foreach (string clip in KumaClips)
 		{
 			animation.AddClip(new AnimationClip(clip, 1f) { wrapMode = clip.StartsWith("idle") ? WrapMode.Loop : WrapMode.Once }, clip);

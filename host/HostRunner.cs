@@ -26,9 +26,6 @@ public class HostRunner
 		m_RealTime = realTime;
 	}
 
-	// True once the app has quit (the player's quit, or the app's own Application.Quit).
-	public bool HasQuit { get { return m_Quit; } }
-
 	public void Boot()
 	{
 		EngineLoop.Clear();

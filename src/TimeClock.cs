@@ -17,11 +17,6 @@ public class TimeClock : Singleton<TimeClock>
 	[SerializeField]
 	private Vector3 m_MultiPosition;
 
-	public void Reset()
-	{
-		SetTime(GameParams.battleTimeMax);
-	}
-
 	/// <summary>
 	/// Negative values show as zero; the gauge shows the share of battleTimeMax left.
 	/// </summary>

@@ -92,7 +92,6 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		public bool playAutomatically = true;
 		List<AnimationState> m_States = new List<AnimationState>();
 
 		AnimationState State(string name) { return m_States.Find(x => x.m_Name == name); }
