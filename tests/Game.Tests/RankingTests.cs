@@ -4,63 +4,59 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The ranking jobs, played through the host's scene with the server stand-in; versus results are driven as
-// BattleManager ends a match (versus play itself is not in this branch).
+// The ranking jobs, played through the host's scene with the server stand-in; versus results come from real
+// matches against a raw rival.
 public class RankingTests
 {
 	const ApplicationManager.STATE RANKING = ApplicationManager.STATE.RANKING;
+	const ApplicationManager.STATE RESULT = ApplicationManager.STATE.RESULT;
 	const AppStateResult.KIND W = AppStateResult.KIND.WIN;
 
 	static GameObject NameAlert { get { return App.UI.RegisterRanking.transform.Find("m_NameAlert").gameObject; } }
 
-	// A player registers from the title's ranking button and closes the ranking back to mode select.
+	// A new player presses Multi in mode select and registers in the dialog that opens; the matching starts.
 	static void Register(TestGame game, string name)
 	{
 		game.Launch(name);
-		game.Run("push UIMenu OnPushRanking", "type " + name, "push UIRegisterRanking OnPushOKButton", "wait 1");
-		game.Until(() => App.State.CurrentStateNo == RANKING);
-		game.Run("push UIRanking OnPushClose", "wait 2");
+		CustomSaveData.save_field.tutorialMulti = true;
+		game.Run("push UIMenu OnPushGameStart", "wait 1.5", "push UIModeSelect OnPushMulti", "type " + name, "push UIRegisterRanking OnPushOKButton", "wait 1.5");
 	}
 
-	// As BattleManager.HandleResultSyncFinished: the record saved, SetResult, RESULT after the choco fade; then
-	// frames until the result screen shows and, online, the server holds both boards as the save has them.
-	static void Versus(TestGame game, AppStateResult.KIND result, bool rivalBurst = false)
+	// A match from the matching, mode select or the result's rematch, to time up: a win is a three-run shot
+	// against the rival's 0 (or its burst), a loss the rival's 100. The network may drop during the battle;
+	// online, frames until the server holds both boards as the save has them.
+	static void Versus(TestGame game, AppStateResult.KIND result, bool rivalBurst = false, bool dropNetwork = false)
 	{
-		App.GameControl.IsMultiPlaying = true;
-		typeof(MatchingController).GetProperty("Rival").SetValue(Singleton<MatchingController>.GetInstance(), new PlayerModel());
+		Environment.SetEnvironmentVariable("GAME_NETWORK", null);
+		using (RawRival rival = new RawRival("Rival", "", 0))
+		{
+			ApplicationManager.STATE from = App.State.CurrentStateNo;
+			VersusTests.Play(game, from == RESULT ? "push UIResultClear OnReMatch" : from == ApplicationManager.STATE.MODESELECT ? "push UIModeSelect OnPushMulti" : "");
+			Environment.SetEnvironmentVariable("GAME_NETWORK", dropNetwork ? "off" : null);
+			if (result == W && !rivalBurst)
+			{
+				GameTests.SetRing(game, 0, 0, 1);
+				GameTests.Shoot(game, 0);
+			}
+			rival.Post(2, result == W ? 0 : 100, rivalBurst);
+			game.Run("wait 90");
+			game.Until(() => App.State.CurrentStateNo == RESULT);
+		}
 		CustomSaveData.CustomSaveField f = CustomSaveData.save_field;
-		f.totalBattleCount++;
-		if (result == W)
-		{
-			f.totalWinCount++;
-			f.localWinCount++;
-			f.nowConsecutiveCount++;
-			f.maxConsecutiveCount = Math.Max(f.maxConsecutiveCount, f.nowConsecutiveCount);
-			f.totalBurstCount += rivalBurst ? 1 : 0;
-		}
-		else
-		{
-			f.totalLoseCount++;
-			f.nowConsecutiveCount = 0;
-		}
-		CustomSaveData.Save();
-		App.UI.SetResult(result, f.nowConsecutiveCount, 0, 100, 50, App.GetRate(), 1500, "", "Rival", f.totalWinCount, 0, f.totalBurstCount, 0);
-		App.UI.FadeChocoOut(() => App.State.Change(ApplicationManager.STATE.RESULT), 1f);
-		game.Until(() => App.State.CurrentStateNo == ApplicationManager.STATE.RESULT);
-		if (Environment.GetEnvironmentVariable("GAME_NETWORK") != "off")
+		Assert.Equal(result == W, f.nowConsecutiveCount > 0);
+		if (!dropNetwork)
 		{
 			string url = Environment.GetEnvironmentVariable("GAME_API_URL");
 			string key = Native.Calls.FindLast(c => c.StartsWith("getUserKey|")).Substring(11);
 			game.Until(() => RankingServerTests.Score(url, key, 0) == f.totalWinCount && RankingServerTests.Score(url, key, 1) == f.maxConsecutiveCount);
 		}
-		game.Run("push UIResultClear OnPushGameStart", "wait 1.5");
 	}
 
-	// Mode select's ranking button, then a look as a player takes: the fade-in's end fetches again, and a mode
-	// change while that reply is still out would have it drawn in the new mode.
+	// Back from the result, mode select's ranking button, then a look as a player takes: the fade-in's end fetches
+	// again, and a mode change while that reply is still out would have it drawn in the new mode.
 	static void OpenRanking(TestGame game, string who)
 	{
-		game.Run("push UIModeSelect OnPushRanking", "wait 2.5");
+		game.Run("push UIResultClear OnPushGameStart", "wait 1.5", "push UIModeSelect OnPushRanking", "wait 2.5");
 		Stopwatch clock = Stopwatch.StartNew();
 		game.Until(() => Rows().Contains(who) && clock.ElapsedMilliseconds > 500);
 	}
@@ -156,28 +152,23 @@ public class RankingTests
 		}
 	}
 
-	// Offline, the result's sends are skipped and the wins kept; back online, board 0 gets them all and board 1
-	// the best streak. The ranking screen with the network down shows the alert.
+	// The network drops during two battles: the result's sends are skipped and the wins kept; the ranking screen
+	// shows the alert. The next result online sends them all to board 0 and clears them; board 1 gets the best streak.
 	[Fact]
 	public void TheNetworkDownPathShowsTheAlertAndKeepsTheWinsForLater()
 	{
 		using (TestGame game = new TestGame("DISABLE"))
 		{
 			Register(game, "Ann");
-			Environment.SetEnvironmentVariable("GAME_NETWORK", "off");
 			try
 			{
-				Versus(game, W);
-				Versus(game, W);
+				Versus(game, W, false, true);
+				Versus(game, W, false, true);
 				Assert.Equal(2, CustomSaveData.save_field.localWinCount);
-
-				string url = Environment.GetEnvironmentVariable("GAME_API_URL");
-				Environment.SetEnvironmentVariable("GAME_API_URL", "http://127.0.0.1:1/");
 				int alerts = Native.Calls.FindAll(c => c.StartsWith("ShowMessage|Network Error")).Count;
-				game.Run("push UIModeSelect OnPushRanking", "wait 1");
+				game.Run("push UIResultClear OnPushGameStart", "wait 1.5", "push UIModeSelect OnPushRanking", "wait 1");
 				game.Until(() => Native.Calls.FindAll(c => c.StartsWith("ShowMessage|Network Error")).Count > alerts);
 				Assert.Equal("", Rows());
-				Environment.SetEnvironmentVariable("GAME_API_URL", url);
 				game.Run("push UIRanking OnPushClose", "wait 2");
 			}
 			finally
@@ -186,8 +177,8 @@ public class RankingTests
 			}
 
 			Versus(game, W);
-			Assert.Equal(0, CustomSaveData.save_field.localWinCount);
 			OpenRanking(game, "Ann");
+			Assert.Equal(0, CustomSaveData.save_field.localWinCount);
 			Assert.Equal("medal_1 *Ann *3 wins 0 bursts|", Rows());
 			game.Run("push UIRanking OnPushModeChange");
 			game.Until(() => Rows().Contains("in a row"));

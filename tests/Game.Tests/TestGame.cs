@@ -32,6 +32,7 @@ sealed class TestGame : IDisposable
 		UIManager.InterstitialState = UIManager.INTERSTITIAL_STATE.DISABLE;
 		UIManager.InterstitialStateComp = false;
 		UIManager.ChocoFadeInFlag = false;
+		GameController.PlayerBurstFlag = GameController.RivalBurstFlag = GameController.RivalDisconnect = false;
 		Host = new HostRunner(Output, false);
 		Host.Boot();
 		Until(() => IsOpen(App.UI.Menu) || IsOpen(App.UI.FortuneTelling));
