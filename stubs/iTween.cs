@@ -14,8 +14,8 @@ public class iTween : MonoBehaviour
 	Hashtable m_Args;
 	EaseType m_Ease;
 	LoopType m_Loop;
-	float m_Time, m_Delay, m_Elapsed, m_LastReal;
-	bool m_Local, m_IgnoreTimeScale, m_Started, m_Done, m_Back, m_IsFloat;
+	float m_Time, m_Delay, m_Elapsed;
+	bool m_Local, m_Started, m_Done, m_Back, m_IsFloat;
 	// Every value is carried as four floats: float (x), Vector2/3 (xy/xyz), Color (rgba).
 	Vector4 m_From, m_To, m_Cur;
 	float m_Eased;
@@ -79,8 +79,6 @@ public class iTween : MonoBehaviour
 		t.m_Ease = args["easetype"] is EaseType ? (EaseType)args["easetype"] : EaseType.easeOutExpo;
 		t.m_Loop = args["looptype"] is LoopType ? (LoopType)args["looptype"] : LoopType.none;
 		t.m_Local = args["islocal"] is bool && (bool)args["islocal"];
-		t.m_IgnoreTimeScale = args["ignoretimescale"] is bool && (bool)args["ignoretimescale"];
-		t.m_LastReal = Time.realtimeSinceStartup;
 	}
 
 	void Kill()
@@ -100,9 +98,8 @@ public class iTween : MonoBehaviour
 	void Update()
 	{
 		if (m_Done) return;
+		// Time is never scaled here, so "ignoretimescale" changes nothing.
 		float dt = Time.deltaTime;
-		if (m_IgnoreTimeScale) dt = Time.timeScale > 0f ? dt / Time.timeScale : Time.realtimeSinceStartup - m_LastReal;
-		m_LastReal = Time.realtimeSinceStartup;
 		if (m_Delay > 0f)
 		{
 			m_Delay -= dt;

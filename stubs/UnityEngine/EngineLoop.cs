@@ -8,9 +8,7 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; internal set; }
 		public static float time { get { return (float)EngineLoop.s_Time; } }
-		public static float realtimeSinceStartup { get { return (float)EngineLoop.s_RealTime; } }
 		public static int frameCount { get; internal set; }
-		public static float timeScale { get; set; } = 1f;
 	}
 
 	public static class EngineLoop
@@ -19,7 +17,7 @@ namespace UnityEngine
 		internal static readonly List<Component> s_Components = new List<Component>();
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<KeyValuePair<Object, double>> s_PendingDestroy = new List<KeyValuePair<Object, double>>();
-		internal static double s_Time, s_RealTime;
+		internal static double s_Time;
 		internal static bool s_Loading, s_InStep, s_InEndOfFrame, s_Dirty;
 
 		// One frame: time, input edges, collisions, Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys.
@@ -29,9 +27,8 @@ namespace UnityEngine
 			try
 			{
 				Time.frameCount++;
-				Time.deltaTime = dt * Time.timeScale;
-				s_Time += Time.deltaTime;
-				s_RealTime += dt;
+				Time.deltaTime = dt;
+				s_Time += dt;
 				Input.NextFrame();
 				Physics.StepCollisions();
 				for (int i = 0; i < s_Behaviours.Count; i++)
@@ -106,10 +103,9 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			Coroutine.s_All.Clear();
 			Resources.Forget();
-			s_Time = s_RealTime = 0;
+			s_Time = 0;
 			Time.deltaTime = 0f;
 			Time.frameCount = 0;
-			Time.timeScale = 1f;
 			Input.Reset();
 			Application.OpenedURLs.Clear();
 			Application.QuitRequested = false;
