@@ -160,10 +160,8 @@ public class iTween : MonoBehaviour
 			m_To = V4(Goal("amount", Vector3.zero));
 			break;
 		case Kind.Color:
-			Color c = GetColor();
-			m_From = new Vector4(c.r, c.g, c.b, c.a);
-			if (m_Args["color"] is Color) c = (Color)m_Args["color"];
-			m_To = new Vector4(Float("r", c.r), Float("g", c.g), Float("b", c.b), Float("a", c.a));
+			m_From = ToVector4(GetColor());
+			m_To = m_Args["color"] is Color ? ToVector4(m_Args["color"]) : m_From;
 			break;
 		case Kind.Value:
 			m_IsFloat = !(m_Args["to"] is Vector2 || m_Args["to"] is Vector3 || m_Args["to"] is Color);
@@ -292,14 +290,13 @@ public class iTween : MonoBehaviour
 	}
 
 	// A delegate gets the current value (an Action<float> on a non-float tween gets the eased
-	// fraction); a method name goes by SendMessage to <key>target with <key>params.
+	// fraction); a method name goes by SendMessage to <key>target.
 	void Callback(string key)
 	{
 		object cb = m_Args[key];
 		if (cb == null) return;
 		Vector4 v = m_Cur;
-		if (cb is Action) ((Action)cb)();
-		else if (cb is Action<float>) ((Action<float>)cb)(m_Kind == Kind.Value && m_IsFloat ? v.x : m_Eased);
+		if (cb is Action<float>) ((Action<float>)cb)(m_Kind == Kind.Value && m_IsFloat ? v.x : m_Eased);
 		else if (cb is Action<Vector2>) ((Action<Vector2>)cb)(new Vector2(v.x, v.y));
 		else if (cb is Action<Vector3>) ((Action<Vector3>)cb)(new Vector3(v.x, v.y, v.z));
 		else if (cb is Action<Color>) ((Action<Color>)cb)(new Color(v.x, v.y, v.z, v.w));
@@ -307,9 +304,7 @@ public class iTween : MonoBehaviour
 		{
 			GameObject target = m_Args[key + "target"] as GameObject;
 			if (target == null) target = gameObject;
-			object param = m_Args[key + "params"];
-			if (param == null) target.SendMessage(cb.ToString(), SendMessageOptions.DontRequireReceiver);
-			else target.SendMessage(cb.ToString(), param, SendMessageOptions.DontRequireReceiver);
+			target.SendMessage(cb.ToString(), SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }
