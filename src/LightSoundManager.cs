@@ -27,7 +27,6 @@ public class LightSoundManager : Singleton<LightSoundManager>
 	}
 
 	private Dictionary<string, SoundList.InnerClass> m_SoundList = new Dictionary<string, SoundList.InnerClass>();
-	private Dictionary<string, AudioClip> m_Clips = new Dictionary<string, AudioClip>();
 	private BGMChannel[] m_BGM;
 	private AudioSource[] m_SE;
 	private int m_NextSE;
@@ -173,7 +172,7 @@ public class LightSoundManager : Singleton<LightSoundManager>
 		if (channel.Key != param.SoundKey || !channel.Source.isPlaying)
 		{
 			channel.Source.Stop();
-			channel.Source.clip = LoadClip(param.AssetPath);
+			channel.Source.clip = Resources.Load(param.AssetPath, typeof(AudioClip)) as AudioClip;
 			channel.Source.loop = true;
 			channel.Source.volume = 0f;
 			channel.Source.Play();
@@ -223,7 +222,7 @@ public class LightSoundManager : Singleton<LightSoundManager>
 
 		AudioSource source = m_SE[index];
 		source.Stop();
-		source.clip = LoadClip(param.AssetPath);
+		source.clip = Resources.Load(param.AssetPath, typeof(AudioClip)) as AudioClip;
 		source.volume = (volume < 0f) ? param.Volume : volume;
 		source.loop = loop;
 		source.Play();
@@ -238,16 +237,5 @@ public class LightSoundManager : Singleton<LightSoundManager>
 			return null;
 		}
 		return param;
-	}
-
-	private AudioClip LoadClip(string path)
-	{
-		AudioClip clip;
-		if (!m_Clips.TryGetValue(path, out clip))
-		{
-			clip = Resources.Load(path, typeof(AudioClip)) as AudioClip;
-			m_Clips[path] = clip;
-		}
-		return clip;
 	}
 }
