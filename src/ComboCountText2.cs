@@ -32,48 +32,42 @@ public class ComboCountText2 : MonoBehaviour
 		startPos.z = transform.position.z;
 		Vector3 endPos = startPos + (isPlayer ? Vector3.up : Vector3.down) * m_MoveDistance;
 		Vector3 baseScale = transform.localScale;
-		bool isEnd = false;
 		transform.position = startPos;
 		transform.localScale = Vector3.zero;
-		iTween.ValueTo(gameObject, iTween.Hash(
-			"from", 0f,
-			"to", 1f,
-			"time", m_PopTime,
-			"easetype", iTween.EaseType.easeOutBack,
-			"onupdate", (Action<float>)delegate(float v)
-			{
-				transform.localScale = baseScale * v;
-			},
-			"oncomplete", (Action<float>)delegate(float v)
-			{
-				isEnd = true;
-			}));
-		while (!isEnd)
+		yield return StartCoroutine(IE_Tween(m_PopTime, iTween.EaseType.easeOutBack, delegate(float v)
 		{
-			yield return null;
-		}
-		isEnd = false;
-		iTween.ValueTo(gameObject, iTween.Hash(
-			"from", 0f,
-			"to", 1f,
-			"time", m_MoveTime,
-			"easetype", iTween.EaseType.easeInCubic,
-			"onupdate", (Action<float>)delegate(float v)
-			{
-				transform.position = Vector3.Lerp(startPos, endPos, v);
-			},
-			"oncomplete", (Action<float>)delegate(float v)
-			{
-				isEnd = true;
-			}));
-		while (!isEnd)
+			transform.localScale = baseScale * v;
+		}));
+		yield return StartCoroutine(IE_Tween(m_MoveTime, iTween.EaseType.easeInCubic, delegate(float v)
 		{
-			yield return null;
-		}
+			transform.position = Vector3.Lerp(startPos, endPos, v);
+		}));
 		if (onEnd != null)
 		{
 			onEnd(Camera.main.WorldToScreenPoint(endPos));
 		}
 		Destroy(gameObject);
+	}
+
+	/// <summary>
+	/// Runs onUpdate from 0 to 1 over time with the easing, and ends when the tween does.
+	/// </summary>
+	private IEnumerator IE_Tween(float time, iTween.EaseType easeType, Action<float> onUpdate)
+	{
+		bool isEnd = false;
+		iTween.ValueTo(gameObject, iTween.Hash(
+			"from", 0f,
+			"to", 1f,
+			"time", time,
+			"easetype", easeType,
+			"onupdate", onUpdate,
+			"oncomplete", (Action<float>)delegate(float v)
+			{
+				isEnd = true;
+			}));
+		while (!isEnd)
+		{
+			yield return null;
+		}
 	}
 }
