@@ -183,8 +183,8 @@ public class HostRunner
 		input.text = text;
 	}
 
-	// A message from the page in the web view on top, as its Unity.call(message) sends it.
-	void Page(string message)
+	// The web view on top: the last one made of those showing.
+	public static WebViewObject ShownWebView()
 	{
 		WebViewObject view = null;
 		foreach (WebViewObject v in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
@@ -194,6 +194,13 @@ public class HostRunner
 				view = v;
 			}
 		}
+		return view;
+	}
+
+	// A message from the page in the web view on top, as its Unity.call(message) sends it.
+	void Page(string message)
+	{
+		WebViewObject view = ShownWebView();
 		if (view == null)
 		{
 			Error("no web view is showing");

@@ -8,11 +8,7 @@ public class SideScreenTests
 {
 	static string ShownUrl()
 	{
-		WebViewObject shown = null;
-		foreach (WebViewObject view in UnityEngine.Object.FindObjectsOfType(typeof(WebViewObject)))
-		{
-			shown = view.Visible ? view : shown;
-		}
+		WebViewObject shown = HostRunner.ShownWebView();
 		return shown != null ? shown.Url : "";
 	}
 
