@@ -14,11 +14,6 @@ public class GameTests
 
 	static int Score { get { return BattleManager.GetInstance().playerScore; } }
 
-	static string Label(string path)
-	{
-		return GameObject.Find(path).GetComponent<UILabel>().text;
-	}
-
 	// The SE sources now playing the clip.
 	static int Playing(string clip)
 	{
@@ -103,16 +98,16 @@ public class GameTests
 			string clock = "GameUI/TimeClock/m_TimeBoard/intLabel";
 			game.Run("key escape", "wait 0.5");
 			Assert.True(TestGame.IsOpen(App.UI.PauseMenu));
-			string paused = Label(clock);
+			string paused = TestGame.Label(clock);
 			game.Run("wait 3");
-			Assert.Equal(paused, Label(clock));
+			Assert.Equal(paused, TestGame.Label(clock));
 			game.Run("push UIPauseMenu OnPushClose", "wait 1.5");
 			Assert.False(TestGame.IsOpen(App.UI.PauseMenu));
-			Assert.NotEqual(paused, Label(clock));
+			Assert.NotEqual(paused, TestGame.Label(clock));
 
 			game.Run("wait 90");
 			Assert.Equal(ApplicationManager.STATE.RESULT, App.State.CurrentStateNo);
-			Assert.Equal("3300", Label("Common/UI Root (2D) Portrait/Anchor Center/ResultClear Portrait/m_ScoreText0"));
+			Assert.Equal("3300", TestGame.Label("Common/UI Root (2D) Portrait/Anchor Center/ResultClear Portrait/m_ScoreText0"));
 			// One win reaches the third costume.
 			Assert.True(TestGame.IsOpen(App.UI.Dialog));
 			Assert.Equal(MacaroonController.COSTUME.NORMAL_02, CustomSaveData.save_field.maxCostumeIndex);
@@ -178,7 +173,7 @@ public class GameTests
 			game.Run("push UIMenu OnPushItemSelect", "wait 0.5", "push UIItemSelect OnPushRemoveAllOfColor", "push UIItemSelect OnPushIncreaseTime",
 				"push UIItemSelect OnPushIncreaseScore", "push UIItemSelect OnPushGameStart", "wait 1.5");
 			AppStateGame.Instance.GameCompleted += (s, e) => completed = true;
-			Assert.Equal("100", Label("GameUI/TimeClock/m_TimeBoard/intLabel"));
+			Assert.Equal("100", TestGame.Label("GameUI/TimeClock/m_TimeBoard/intLabel"));
 			game.Run("wait 5");
 			Assert.True(Shooter.GetCurrentBall().isItem);
 
@@ -189,7 +184,7 @@ public class GameTests
 
 			// 100 seconds in all: the game is still on half a second before the clock's end, and done after it.
 			string clock = "GameUI/TimeClock/m_TimeBoard/";
-			float left = float.Parse(Label(clock + "intLabel") + "." + Label(clock + "minLabel"), CultureInfo.InvariantCulture);
+			float left = float.Parse(TestGame.Label(clock + "intLabel") + "." + TestGame.Label(clock + "minLabel"), CultureInfo.InvariantCulture);
 			Assert.InRange(left, 90f, 97f);
 			game.Run("wait " + (left - 0.5f).ToString(CultureInfo.InvariantCulture));
 			Assert.False(completed);

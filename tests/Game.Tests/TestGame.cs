@@ -43,6 +43,12 @@ sealed class TestGame : IDisposable
 		return panel != null && panel.gameObject.activeSelf;
 	}
 
+	// The text of the label at the object path.
+	public static string Label(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
 	public void Run(params string[] lines)
 	{
 		foreach (string line in lines)

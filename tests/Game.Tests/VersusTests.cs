@@ -12,11 +12,6 @@ public class VersusTests
 
 	static Circle RivalRing { get { return GameObject.FindGameObjectWithTag("RivalCircle").GetComponent<Circle>(); } }
 
-	static string Label(string path)
-	{
-		return GameObject.Find(path).GetComponent<UILabel>().text;
-	}
-
 	static TestGame Launch()
 	{
 		TestGame game = new TestGame("DISABLE");
@@ -49,8 +44,8 @@ public class VersusTests
 		{
 			game.Run("push UIMenu OnPushGameStart", "wait 1.5", "push UIModeSelect OnPushMulti");
 			game.Until(() => App.State.CurrentStateNo == ApplicationManager.STATE.MULTISTART);
-			Assert.Equal("Bob", Label("Common/UI Root (2D) Portrait/Anchor Center/Panel Multi Start Portrait/m_UserNames1"));
-			Assert.Equal("4", Label("Common/UI Root (2D) Portrait/Anchor Center/Panel Multi Start Portrait/m_WinLabel1"));
+			Assert.Equal("Bob", TestGame.Label("Common/UI Root (2D) Portrait/Anchor Center/Panel Multi Start Portrait/m_UserNames1"));
+			Assert.Equal("4", TestGame.Label("Common/UI Root (2D) Portrait/Anchor Center/Panel Multi Start Portrait/m_WinLabel1"));
 			Play(game);
 			game.Until(() => bob.Moves.Count == 1);
 			Assert.True((int)bob.Moves[0]["type"] == 2 && bob.Moves[0]["balls"].AsArray().Count == 15);
@@ -84,14 +79,14 @@ public class VersusTests
 			bob.Post(2, 100, false, 4);
 			game.Run("wait 90");
 			game.Until(() => App.State.CurrentStateNo == ApplicationManager.STATE.RESULT);
-			Assert.Equal(score.ToString(), Label(Result + "m_ScoreText0"));
-			Assert.Equal("100", Label(Result + "m_ScoreText1"));
-			Assert.Equal("1503", Label(Result + "m_RateText0"));
-			Assert.Equal("1509", Label(Result + "m_RateText1"));
-			Assert.Equal("1", Label(Result + "m_WinText0"));
-			Assert.Equal("4", Label(Result + "m_WinText1"));
-			Assert.Equal("1", Label(Result + "m_ConsecutiveCountObject0"));
-			Assert.Equal("0", Label(Result + "m_ConsecutiveCountObject1"));
+			Assert.Equal(score.ToString(), TestGame.Label(Result + "m_ScoreText0"));
+			Assert.Equal("100", TestGame.Label(Result + "m_ScoreText1"));
+			Assert.Equal("1503", TestGame.Label(Result + "m_RateText0"));
+			Assert.Equal("1509", TestGame.Label(Result + "m_RateText1"));
+			Assert.Equal("1", TestGame.Label(Result + "m_WinText0"));
+			Assert.Equal("4", TestGame.Label(Result + "m_WinText1"));
+			Assert.Equal("1", TestGame.Label(Result + "m_ConsecutiveCountObject0"));
+			Assert.Equal("0", TestGame.Label(Result + "m_ConsecutiveCountObject1"));
 			Assert.False(CustomSaveData.save_field.nowVersusFlag);
 			game.Until(() => bob.Left);
 
@@ -129,7 +124,7 @@ public class VersusTests
 			}
 			game.Run("wait 90");
 			game.Until(() => App.State.CurrentStateNo == ApplicationManager.STATE.RESULT);
-			Assert.Equal("BURST!", Label(Result + "m_ScoreText1"));
+			Assert.Equal("BURST!", TestGame.Label(Result + "m_ScoreText1"));
 			Assert.Equal(1, CustomSaveData.save_field.totalWinCount);
 
 			using (RawRival carol = new RawRival("Carol", "", 0))
@@ -141,7 +136,7 @@ public class VersusTests
 			game.Run("push UIMenu OnPushGameStart", "wait 1.5");
 			Assert.Equal(1, CustomSaveData.save_field.totalLoseCount);
 			Assert.Equal(2, CustomSaveData.save_field.totalBattleCount);
-			Assert.Equal("1", Label("Common/UI Root (2D) Portrait/Anchor Center/Panel Mode Select Portrait/m_LoseCount"));
+			Assert.Equal("1", TestGame.Label("Common/UI Root (2D) Portrait/Anchor Center/Panel Mode Select Portrait/m_LoseCount"));
 		}
 	}
 
@@ -172,8 +167,8 @@ public class VersusTests
 			Assert.Equal(losses, CustomSaveData.save_field.totalLoseCount);
 			Assert.Equal(wins, CustomSaveData.save_field.nowConsecutiveCount);
 			Assert.Equal(wins == 1 && rivalBurst ? 1 : 0, CustomSaveData.save_field.totalBurstCount);
-			Assert.Equal(rivalBurst ? "BURST!" : rivalScore.ToString(), Label(Result + "m_ScoreText1"));
-			Assert.Equal((1500 + 3 * (losses - wins)).ToString(), Label(Result + "m_RateText1"));
+			Assert.Equal(rivalBurst ? "BURST!" : rivalScore.ToString(), TestGame.Label(Result + "m_ScoreText1"));
+			Assert.Equal((1500 + 3 * (losses - wins)).ToString(), TestGame.Label(Result + "m_RateText1"));
 		}
 	}
 }
