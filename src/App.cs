@@ -60,13 +60,7 @@ public static class App
 	{
 		GameObject obj = new GameObject("WebViewObject");
 		WebViewObject webView = obj.AddComponent<WebViewObject>();
-		webView.Init((string message) =>
-		{
-			if (onMessage != null)
-			{
-				onMessage(message);
-			}
-		});
+		webView.Init(onMessage);
 		webView.LoadURL(url);
 		webView.SetVisibility(visible);
 		return webView;
