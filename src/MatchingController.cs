@@ -39,15 +39,16 @@ public class MatchingController : Singleton<MatchingController>
 
 	public string PlayerName { get; private set; }
 
-	public string RivalName { get; private set; }
+	// The rival's record as exchanged before the match; empty until then.
+	public string RivalName { get { return Rival != null ? Rival.player.name : string.Empty; } }
 
-	public int RivalResultRate { get; private set; }
+	public int RivalResultRate { get { return Rival != null ? Rival.score : 0; } }
 
-	public int RivalResultConsecutive { get; private set; }
+	public int RivalResultConsecutive { get { return Rival != null ? Rival.conwin : 0; } }
 
-	public int RivalResultWin { get; private set; }
+	public int RivalResultWin { get { return Rival != null ? Rival.win : 0; } }
 
-	public int RivalResultBurst { get; private set; }
+	public int RivalResultBurst { get { return Rival != null ? Rival.burst : 0; } }
 
 	private WebSocketManager m_Socket;
 	private PHASE m_Phase;
@@ -124,11 +125,6 @@ public class MatchingController : Singleton<MatchingController>
 		Player = null;
 		Rival = null;
 		PlayerName = string.Empty;
-		RivalName = string.Empty;
-		RivalResultRate = 0;
-		RivalResultConsecutive = 0;
-		RivalResultWin = 0;
-		RivalResultBurst = 0;
 	}
 
 	private void Update()
@@ -276,13 +272,7 @@ public class MatchingController : Singleton<MatchingController>
 	{
 		if (m_Phase == PHASE.EXCHANGE && info.seq == STATUS_RECORD)
 		{
-			GameStatusModel rival = info.status;
-			Rival = ToPlayer(rival);
-			RivalName = rival.name;
-			RivalResultRate = rival.rate;
-			RivalResultConsecutive = rival.conwin;
-			RivalResultWin = rival.win;
-			RivalResultBurst = rival.burst;
+			Rival = ToPlayer(info.status);
 			m_Phase = PHASE.BATTLE;
 			ShowRival();
 		}
