@@ -1,4 +1,4 @@
-// Stand-in for the native web view plug-in (WebViewObject): keeps the URL and visibility; nothing is loaded or drawn.
+// Stand-in for the native web view plug-in (WebViewObject): keeps the URL, margins and visibility; nothing is loaded or drawn.
 using System;
 using UnityEngine;
 
@@ -8,6 +8,8 @@ public class WebViewObject : MonoBehaviour
 
 	public string Url { get; private set; }
 	public bool Visible { get; private set; }
+	// Left, top, right, bottom, in screen pixels.
+	public int[] Margins { get; private set; }
 
 	public void Init(Action<string> callback)
 	{
@@ -19,9 +21,9 @@ public class WebViewObject : MonoBehaviour
 		Url = url;
 	}
 
-	// Nothing is drawn, so the margins have no use.
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
+		Margins = new int[] { left, top, right, bottom };
 	}
 
 	public void SetVisibility(bool visible)

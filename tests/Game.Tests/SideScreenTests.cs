@@ -80,6 +80,7 @@ public class SideScreenTests
 		{
 			game.Launch();
 			Assert.Contains("/ads/fortune?app=", ShownUrl());
+			Assert.Equal(new[] { 64, 96, 64, 192 }, HostRunner.ShownWebView().Margins);
 			Assert.False(Native.AdsEnabled);
 			game.Run("page http://fortune.example.com/?date=1", "push UIFortuneTelling OnPushClose", "wait 0.1");
 			Assert.Equal("http://fortune.example.com/?date=1", Application.OpenedURLs.Last());
