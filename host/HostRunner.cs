@@ -109,7 +109,7 @@ public class HostRunner
 	}
 
 	// What a button's UIButtonMessage does: the message goes to the panel (or object), with the named child as the
-	// pressed button when one is given, else with the word itself.
+	// pressed button when one is given, else with the word itself; a button a touch cannot reach is refused.
 	void Push(string target, string method, string arg)
 	{
 		GameObject receiver = null;
@@ -140,6 +140,13 @@ public class HostRunner
 		{
 			Transform child = FindChild(receiver.transform, arg);
 			value = child != null ? (object)child.gameObject : arg;
+		}
+		// A touch reaches only an active button whose collider is on.
+		GameObject button = arg == null ? receiver : value as GameObject;
+		if (button != null && (!button.activeInHierarchy || (button.collider != null && !button.collider.enabled)))
+		{
+			Error(button.name + " cannot be pressed");
+			return;
 		}
 		receiver.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 	}

@@ -107,7 +107,8 @@ public class GameTests
 
 			game.Run("wait 90");
 			Assert.Equal(ApplicationManager.STATE.RESULT, App.State.CurrentStateNo);
-			Assert.Equal("3300", TestGame.Label("Common/UI Root (2D) Portrait/Anchor Center/ResultClear Portrait/m_ScoreText0"));
+			Assert.Equal("3300", TestGame.Label("Common/UI Root (2D) Portrait/Anchor Center/ResultClear Portrait/m_PlayerPanel/m_ScoreText0"));
+			Assert.Null(GameObject.Find("Common/UI Root (2D) Portrait/Anchor Center/ResultClear Portrait/m_RivalPanel/m_ScoreText1"));
 			// One win reaches the third costume.
 			Assert.True(TestGame.IsOpen(App.UI.Dialog));
 			Assert.Equal(MacaroonController.COSTUME.NORMAL_02, CustomSaveData.save_field.maxCostumeIndex);

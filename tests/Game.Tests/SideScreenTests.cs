@@ -65,11 +65,18 @@ public class SideScreenTests
 			Assert.True(cell(3).collider.enabled);
 			Assert.False(cell(4).collider.enabled);
 
-			game.Run("push UIChangeCostume OnCostume Icon03", "wait 2");
+			// A locked cell is out of a touch's reach, in either form of push.
+			game.Run("push Icon04 OnClick", "push UIChangeCostume OnCostume Icon04", "wait 2");
+			Assert.Equal(2, game.Output.ToString().Split("Icon04 cannot be pressed").Length - 1);
+			Assert.Equal(ApplicationManager.STATE.CHANGECOSTUME, App.State.CurrentStateNo);
+			Assert.Equal(MacaroonController.COSTUME.NORMAL_00, CustomSaveData.save_field.macaroonCostume);
+
+			CustomSaveData.save_field.totalWinCount = 5;
+			game.Run("push UIChangeCostume OnPushBack", "wait 2", "push UIModeSelect OnPushChangeCostume", "wait 1.5", "push Icon04 OnClick", "wait 2");
 			Assert.Equal(ApplicationManager.STATE.MODESELECT, App.State.CurrentStateNo);
-			Assert.True(App.UI.ModeSelect.GetComponentInChildren<exSpriteAnimation>().IsPlaying("NORMAL_03_WAIT"));
+			Assert.True(App.UI.ModeSelect.GetComponentInChildren<exSpriteAnimation>().IsPlaying("NORMAL_04_WAIT"));
 			game.Launch();
-			Assert.Equal(MacaroonController.COSTUME.NORMAL_03, CustomSaveData.save_field.macaroonCostume);
+			Assert.Equal(MacaroonController.COSTUME.NORMAL_04, CustomSaveData.save_field.macaroonCostume);
 		}
 	}
 

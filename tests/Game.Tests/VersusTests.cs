@@ -79,14 +79,14 @@ public class VersusTests
 			bob.Post(2, 100, false, 4);
 			game.Run("wait 90");
 			game.Until(() => App.State.CurrentStateNo == ApplicationManager.STATE.RESULT);
-			Assert.Equal(score.ToString(), TestGame.Label(Result + "m_ScoreText0"));
-			Assert.Equal("100", TestGame.Label(Result + "m_ScoreText1"));
-			Assert.Equal("1503", TestGame.Label(Result + "m_RateText0"));
-			Assert.Equal("1509", TestGame.Label(Result + "m_RateText1"));
-			Assert.Equal("1", TestGame.Label(Result + "m_WinText0"));
-			Assert.Equal("4", TestGame.Label(Result + "m_WinText1"));
-			Assert.Equal("1", TestGame.Label(Result + "m_ConsecutiveCountObject0"));
-			Assert.Equal("0", TestGame.Label(Result + "m_ConsecutiveCountObject1"));
+			Assert.Equal(score.ToString(), TestGame.Label(Result + "m_PlayerPanel/m_ScoreText0"));
+			Assert.Equal("100", TestGame.Label(Result + "m_RivalPanel/m_ScoreText1"));
+			Assert.Equal("1503", TestGame.Label(Result + "m_PlayerPanel/m_RateText0"));
+			Assert.Equal("1509", TestGame.Label(Result + "m_RivalPanel/m_RateText1"));
+			Assert.Equal("1", TestGame.Label(Result + "m_PlayerPanel/m_WinText0"));
+			Assert.Equal("4", TestGame.Label(Result + "m_RivalPanel/m_WinText1"));
+			Assert.Equal("1", TestGame.Label(Result + "m_PlayerPanel/m_ConsecutiveCountObject0"));
+			Assert.Equal("0", TestGame.Label(Result + "m_RivalPanel/m_ConsecutiveCountObject1"));
 			Assert.False(CustomSaveData.save_field.nowVersusFlag);
 			game.Until(() => bob.Left);
 
@@ -124,7 +124,7 @@ public class VersusTests
 			}
 			game.Run("wait 90");
 			game.Until(() => App.State.CurrentStateNo == ApplicationManager.STATE.RESULT);
-			Assert.Equal("BURST!", TestGame.Label(Result + "m_ScoreText1"));
+			Assert.Equal("BURST!", TestGame.Label(Result + "m_RivalPanel/m_ScoreText1"));
 			Assert.Equal(1, CustomSaveData.save_field.totalWinCount);
 
 			using (RawRival carol = new RawRival("Carol", "", 0))
@@ -167,8 +167,8 @@ public class VersusTests
 			Assert.Equal(losses, CustomSaveData.save_field.totalLoseCount);
 			Assert.Equal(wins, CustomSaveData.save_field.nowConsecutiveCount);
 			Assert.Equal(wins == 1 && rivalBurst ? 1 : 0, CustomSaveData.save_field.totalBurstCount);
-			Assert.Equal(rivalBurst ? "BURST!" : rivalScore.ToString(), TestGame.Label(Result + "m_ScoreText1"));
-			Assert.Equal((1500 + 3 * (losses - wins)).ToString(), TestGame.Label(Result + "m_RateText1"));
+			Assert.Equal(rivalBurst ? "BURST!" : rivalScore.ToString(), TestGame.Label(Result + "m_RivalPanel/m_ScoreText1"));
+			Assert.Equal((1500 + 3 * (losses - wins)).ToString(), TestGame.Label(Result + "m_RivalPanel/m_RateText1"));
 		}
 	}
 }
