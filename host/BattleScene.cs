@@ -74,9 +74,7 @@ public static partial class GameScene
 		Wire(ui, "battleStatus", status);
 		TimeClock clock = Child(root, "TimeClock", typeof(TimeClock)).GetComponent<TimeClock>();
 		Own(clock, "m_TimeBoard", typeof(TimeBoard));
-		TimeGauge2 gauge = Own(clock, "m_TimeGauge", typeof(TimeGauge2)).GetComponent<TimeGauge2>();
 		Wire(ui, "timeClock", clock);
-		Wire(ui, "timeGauge2", gauge);
 		Child(root, "BackGround", typeof(BackGroundUI));
 		Child(root, "Bottle", typeof(BottleUI));
 

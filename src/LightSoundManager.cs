@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -30,10 +29,8 @@ public class LightSoundManager : Singleton<LightSoundManager>
 	private BGMChannel[] m_BGM;
 	private AudioSource[] m_SE;
 	private int m_NextSE;
-	private string m_LastSE = string.Empty;
 
 	public string CurrentBGM { get { return m_BGM[(int)SOUND_KIND.BGM_00].Key; } }
-	public string LastSE { get { return m_LastSE; } }
 
 	protected override void Init()
 	{
@@ -93,11 +90,6 @@ public class LightSoundManager : Singleton<LightSoundManager>
 			return;
 		}
 
-		if (delay > 0f)
-		{
-			StartCoroutine(PlaySEDelayed(param, volume, delay, loop));
-			return;
-		}
 		StartSE(param, volume, loop);
 	}
 
@@ -152,7 +144,6 @@ public class LightSoundManager : Singleton<LightSoundManager>
 
 		if (!SaveData.SystemSaveData.SEEnabled)
 		{
-			StopAllCoroutines();
 			foreach (AudioSource source in m_SE)
 			{
 				source.Stop();
@@ -198,12 +189,6 @@ public class LightSoundManager : Singleton<LightSoundManager>
 		channel.FadeSpeed = 0f;
 	}
 
-	private IEnumerator PlaySEDelayed(SoundList.InnerClass param, float volume, float delay, bool loop)
-	{
-		yield return new WaitForSeconds(delay);
-		StartSE(param, volume, loop);
-	}
-
 	/// <summary>
 	/// Takes a free source, or the one after the last used when all are busy.
 	/// </summary>
@@ -226,7 +211,6 @@ public class LightSoundManager : Singleton<LightSoundManager>
 		source.volume = (volume < 0f) ? param.Volume : volume;
 		source.loop = loop;
 		source.Play();
-		m_LastSE = param.SoundKey;
 	}
 
 	private SoundList.InnerClass Find(string key, SoundList.SOUND_TYPE type)

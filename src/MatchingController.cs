@@ -297,8 +297,7 @@ public class MatchingController : Singleton<MatchingController>
 	/// </summary>
 	private void ShowRival()
 	{
-		ApplicationManager manager = ApplicationManager.GetInstance();
-		if (manager == null || manager.State.CurrentStateNo != ApplicationManager.STATE.MATCHING)
+		if (App.State.CurrentStateNo != ApplicationManager.STATE.MATCHING)
 		{
 			return;
 		}

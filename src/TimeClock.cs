@@ -1,15 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// The battle clock: shows the time left on its board and gauge, and sits where each layout puts it.
+/// The battle clock: shows the time left on its board, and sits where each layout puts it.
 /// </summary>
 public class TimeClock : Singleton<TimeClock>
 {
 	[SerializeField]
 	private TimeBoard m_TimeBoard;
-
-	[SerializeField]
-	private TimeGauge2 m_TimeGauge;
 
 	[SerializeField]
 	private Vector3 m_SinglePosition;
@@ -18,7 +15,7 @@ public class TimeClock : Singleton<TimeClock>
 	private Vector3 m_MultiPosition;
 
 	/// <summary>
-	/// Negative values show as zero; the gauge shows the share of battleTimeMax left.
+	/// Negative values show as zero.
 	/// </summary>
 	public void SetTime(float remaining)
 	{
@@ -27,10 +24,6 @@ public class TimeClock : Singleton<TimeClock>
 			remaining = 0f;
 		}
 		m_TimeBoard.SetTime(remaining);
-		if (m_TimeGauge != null)
-		{
-			m_TimeGauge.SetRate(remaining / GameParams.battleTimeMax);
-		}
 	}
 
 	public void SetLayout(bool multi)

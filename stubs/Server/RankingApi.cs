@@ -18,7 +18,7 @@ public static class RankingApi
 	{
 		Fields fields = new Fields(await ReadForm(request));
 		string userKey = fields.Text("user_key", false);
-		string os = fields.Text("os", false);
+		fields.Text("os", false);
 		int appId = fields.Int("app_id", int.MinValue, int.MaxValue);
 		int rankingId = fields.Int("ranking_id", int.MinValue, int.MaxValue);
 		int type = fields.Int("ranking_type", RankingStore.INCREMENT, RankingStore.HIGH_SCORE);
@@ -34,7 +34,7 @@ public static class RankingApi
 		{
 			return Fail("User name error");
 		}
-		string storedName = store.Add(appId, rankingId, userKey, os, type, condition, score, userName, data);
+		string storedName = store.Add(appId, rankingId, userKey, type, condition, score, userName, data);
 		return ServerApp.JsonReply(new JsonObject { ["status"] = true, ["userName"] = storedName });
 	}
 

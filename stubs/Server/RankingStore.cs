@@ -22,7 +22,6 @@ public class RankingStore
 		public int AppId;
 		public int RankingId;
 		public string UserKey;
-		public string Os;
 		public string UserName;
 		public string Data;
 		public long Score;
@@ -101,7 +100,7 @@ public class RankingStore
 	}
 
 	// Stores one send; returns the user name now on the row.
-	public string Add(int appId, int rankingId, string userKey, string os, int type, int condition, long score, string userName, string data)
+	public string Add(int appId, int rankingId, string userKey, int type, int condition, long score, string userName, string data)
 	{
 		lock (m_Lock)
 		{
@@ -116,7 +115,6 @@ public class RankingStore
 			{
 				row.Score = Combine(row.Score, score, type, condition);
 			}
-			row.Os = os;
 			row.UserName = userName;
 			row.Data = data;
 

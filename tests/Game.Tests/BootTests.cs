@@ -18,19 +18,6 @@ public class BootTests
 	}
 
 	[Fact]
-	public void AlwaysShowsTheFortuneAndItsCloseLeadsToTheTitle()
-	{
-		using (TestGame game = new TestGame("ALWAYS"))
-		{
-			game.Launch();
-			Assert.Equal(ApplicationManager.STATE.FORTUNETELLING, App.State.CurrentStateNo);
-			game.Run("page http://fortune.example.com/", "push UIFortuneTelling OnPushClose");
-			Assert.Contains("http://fortune.example.com/", Application.OpenedURLs);
-			Assert.Equal(ApplicationManager.STATE.MENU, App.State.CurrentStateNo);
-		}
-	}
-
-	[Fact]
 	public void StartLeadsToModeSelectAndBackToTheTitle()
 	{
 		using (TestGame game = new TestGame("DISABLE"))

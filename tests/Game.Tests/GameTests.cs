@@ -15,7 +15,7 @@ public class GameTests
 	static int Score { get { return BattleManager.GetInstance().playerScore; } }
 
 	// The SE sources now playing the clip.
-	static int Playing(string clip)
+	internal static int Playing(string clip)
 	{
 		return App.Sound.GetComponents<AudioSource>().Count(s => s.isPlaying && s.clip != null && s.clip.name == clip);
 	}
@@ -88,12 +88,8 @@ public class GameTests
 			Assert.Equal(new[] { 1, 2, 3 }, chains);
 			Assert.Equal(3000, Score);
 			Assert.Equal(new[] { 3 }, Ring.GetBallIds());
-			// The third link brought an item ball; it clears every ball of the colour it hits.
+			// The third link brought an item ball.
 			Assert.True(Shooter.GetCurrentBall().isItem);
-			SetRing(game, 0, 1, 0, 2, 0, 1);
-			Shoot(game, -1);
-			Assert.Equal(new[] { 1, 2, 1 }, Ring.GetBallIds());
-			Assert.Equal(3300, Score);
 
 			string clock = "GameUI/TimeClock/m_TimeBoard/intLabel";
 			game.Run("key escape", "wait 0.5");
@@ -107,7 +103,7 @@ public class GameTests
 
 			game.Run("wait 90");
 			Assert.Equal(ApplicationManager.STATE.RESULT, App.State.CurrentStateNo);
-			Assert.Equal("3300", TestGame.Label("Common/UI Root (2D) Portrait/Anchor Center/ResultClear Portrait/m_PlayerPanel/m_ScoreText0"));
+			Assert.Equal("3000", TestGame.Label("Common/UI Root (2D) Portrait/Anchor Center/ResultClear Portrait/m_PlayerPanel/m_ScoreText0"));
 			Assert.Null(GameObject.Find("Common/UI Root (2D) Portrait/Anchor Center/ResultClear Portrait/m_RivalPanel/m_ScoreText1"));
 			// One win reaches the third costume.
 			Assert.True(TestGame.IsOpen(App.UI.Dialog));
@@ -178,9 +174,10 @@ public class GameTests
 			game.Run("wait 5");
 			Assert.True(Shooter.GetCurrentBall().isItem);
 
-			// The score item adds a tenth: three balls by the item, 3x100x1.1.
+			// The item ball clears every ball of the colour it hits; the score item adds a tenth: 3x100x1.1.
 			SetRing(game, 0, 1, 0, 2, 0, 1);
 			Shoot(game, -1);
+			Assert.Equal(new[] { 1, 2, 1 }, Ring.GetBallIds());
 			Assert.Equal(330, Score);
 
 			// 100 seconds in all: the game is still on half a second before the clock's end, and done after it.

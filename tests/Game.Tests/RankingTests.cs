@@ -48,7 +48,7 @@ public class RankingTests
 		{
 			string url = Environment.GetEnvironmentVariable("GAME_API_URL");
 			string key = Native.Calls.FindLast(c => c.StartsWith("getUserKey|")).Substring(11);
-			game.Until(() => RankingServerTests.Score(url, key, 0) == f.totalWinCount && RankingServerTests.Score(url, key, 1) == f.maxConsecutiveCount);
+			game.Until(() => TestGame.Score(url, key, 0) == f.totalWinCount && TestGame.Score(url, key, 1) == f.maxConsecutiveCount);
 		}
 	}
 
@@ -193,9 +193,9 @@ public class RankingTests
 		using (TestGame game = new TestGame("DISABLE"))
 		{
 			string url = Environment.GetEnvironmentVariable("GAME_API_URL");
-			RankingServerTests.Send(url, "a", "Anna", 0, 0, 5, "1");
-			RankingServerTests.Send(url, "b", "Bert", 0, 0, 5, "3");
-			RankingServerTests.Send(url, "c", "Cara", 0, 0, 5, "2");
+			TestGame.Send(url, "a", "Anna", 0, 0, 5, "1");
+			TestGame.Send(url, "b", "Bert", 0, 0, 5, "3");
+			TestGame.Send(url, "c", "Cara", 0, 0, 5, "2");
 			game.Launch();
 			game.Run("push UIMenu OnPushRanking", "type Dave", "push UIRegisterRanking OnPushOKButton", "wait 1");
 			game.Until(() => Rows() != "");

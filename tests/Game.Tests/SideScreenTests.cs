@@ -201,7 +201,8 @@ public class SideScreenTests
 			Assert.Contains("m_SELabel: SE OFF", game.Output.ToString());
 			game.Run("push UISound OnPushClose", "push UIMenu OnPushGameStart", "wait 1.5");
 			App.Sound.PlaySE("READY");
-			Assert.Equal("", App.Sound.CurrentBGM + App.Sound.LastSE);
+			Assert.Equal("", App.Sound.CurrentBGM);
+			Assert.Equal(0, GameTests.Playing("ready"));
 
 			game.Run("push UIModeSelect OnPushMulti");
 			Assert.True(TestGame.IsOpen(App.UI.UITutorial));
@@ -212,7 +213,7 @@ public class SideScreenTests
 			game.Run("push UIMenu OnPushSound", "push UISound OnPushBGM", "push UISound OnPushSE");
 			App.Sound.PlaySE("READY");
 			Assert.Equal("OPENING", App.Sound.CurrentBGM);
-			Assert.Equal("READY", App.Sound.LastSE);
+			Assert.Equal(1, GameTests.Playing("ready"));
 
 			game.Launch();
 			game.Run("push UIMenu OnPushGameStart", "wait 1.5", "push UIModeSelect OnPushMulti");

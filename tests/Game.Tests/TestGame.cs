@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
@@ -10,6 +13,7 @@ using Xunit;
 // One device for a test: the server stand-in in-process with the given ads status, a prefs file of its own, and the host.
 sealed class TestGame : IDisposable
 {
+	static readonly HttpClient s_Client = new HttpClient();
 	public readonly StringWriter Output = new StringWriter();
 	public HostRunner Host;
 	readonly string m_Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
@@ -68,6 +72,29 @@ sealed class TestGame : IDisposable
 		}
 		Assert.True(done());
 		Assert.Equal(0, UnityEngine.Debug.ErrorCount);
+	}
+
+	// The server's ranking API as RankingController posts to it.
+	static JsonNode Post(string url, string path, string form)
+	{
+		StringContent content = new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded");
+		return JsonNode.Parse(s_Client.PostAsync(url.TrimEnd('/') + path, content).Result.Content.ReadAsStringAsync().Result);
+	}
+
+	// board 0 is INCREMENT, board 1 HIGH_SCORE (as GameController's RankingMode).
+	public static void Send(string url, string key, string name, int board, int type, int score, string data = "0")
+	{
+		JsonNode reply = Post(url, "/ranking/send", "user_key=" + key + "&os=android&app_id=1&ranking_id=" + board + "&ranking_type=" + type
+			+ "&score_condition=0&score=" + score + "&user_name=" + name + "&data=" + data);
+		Assert.True((bool)reply["status"]);
+	}
+
+	// A user's total score on a board, 0 while unranked.
+	public static long Score(string url, string key, int board)
+	{
+		JsonNode reply = Post(url, "/ranking/get", "user_key=" + key + "&os=android&app_id=1&ranking_id=" + board + "&ranking_type=" + board
+			+ "&ranking_term=0&order=DESC&limit=0")["rankingData"];
+		return reply["userRanking"] == null ? 0 : (long)reply["rankingData"][reply["userRanking"].ToString()]["score"];
 	}
 
 	public void Dispose()

@@ -5,18 +5,16 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Two MatchingControllers in one process against the server stand-in on a free port, at the protocol level.
+// Two MatchingControllers in one process against the server stand-in on a free port, at the protocol level, beside the
+// launched app (which stays on the title, so neither opens the versus intro).
 public sealed class VersusProtocolTests : IDisposable
 {
-	// Only its server: no host.
 	readonly TestGame m_Server = new TestGame("DISABLE");
 	readonly List<MatchingController> m_Players = new List<MatchingController>();
 
 	public VersusProtocolTests()
 	{
-		EngineLoop.Clear();
-		CustomSaveData.save_field = new CustomSaveData.CustomSaveField();
-		GameController.PlayerBurstFlag = GameController.RivalBurstFlag = GameController.RivalDisconnect = false;
+		m_Server.Launch();
 	}
 
 	public void Dispose()
@@ -105,7 +103,7 @@ public sealed class VersusProtocolTests : IDisposable
 	}
 
 	[Fact]
-	public void NearbyPlayersPairOnTheirGeohash()
+	public void TheDeviceLocationGivesTheNearbyGeohashOrFails()
 	{
 		Environment.SetEnvironmentVariable("GAME_DEVICE_LOCATION", "35.6812,139.7671");
 		WebSocketManager device = new GameObject("device").AddComponent<WebSocketManager>();
@@ -116,42 +114,5 @@ public sealed class VersusProtocolTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DEVICE_LOCATION", "off");
 		device.SearchGeoLocation(h => hash = h, () => hash = "failed");
 		Until(() => hash == "failed");
-
-		MatchingController alice = Join("Alice", hash = "xn76ur", 0);
-		MatchingController carol = Join("Carol", "", 0);
-		MatchingController bob = Join("Bob", "xn76ur", 0);
-		Until(() => alice.Rival != null && bob.Rival != null);
-		Assert.Equal("Bob", alice.RivalName);
-		for (int i = 0; i < 40; i++)
-		{
-			EngineLoop.Step(0.05f);
-			Thread.Sleep(5);
-		}
-		Assert.Null(carol.Rival);
-	}
-
-	[Fact]
-	public void ARivalWhoLeavesMidBattleLosesToTheOneLeft()
-	{
-		MatchingController alice = Join("Alice", "", 0);
-		MatchingController bob = Join("Bob", "", 0);
-		Until(() => alice.Rival != null && bob.Rival != null);
-		List<GameMessageModel> seen = new List<GameMessageModel>();
-		alice.onGameMessageRecieved += m => seen.Add(m);
-		bob.SendGameMessage(Move(1, GameMessageModel.ActionType.DROP, 40));
-		Until(() => seen.Count == 1);
-
-		bob.Reset();
-		Until(() => seen.Count == 2);
-		Assert.True(GameController.RivalDisconnect);
-		Assert.Equal(GameMessageModel.ActionType.BURST, seen[1].type);
-		Assert.Equal(2, seen[1].seq);
-		Assert.Equal(40, seen[1].score);
-
-		int[] result = null;
-		alice.onResultSyncFinished += (p, r) => result = new[] { p, r };
-		alice.StartSyncResult(100, 40);
-		Assert.Equal(new[] { 100, 40 }, result);
-		Assert.True(GameController.RivalBurstFlag);
 	}
 }

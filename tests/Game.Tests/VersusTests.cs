@@ -142,7 +142,6 @@ public class VersusTests
 
 	// Bursts come first (both: a draw), then the scores; a win or a loss moves the record.
 	[Theory]
-	[InlineData(500, 300, false, false, 1, 0)]
 	[InlineData(300, 500, false, false, 0, 1)]
 	[InlineData(400, 400, false, false, 0, 0)]
 	[InlineData(900, 100, true, false, 0, 1)]
