@@ -475,6 +475,7 @@ public class BlockManager : MonoBehaviour
 			));
 			// The bomb is destroyed as soon as it reaches the rival circle.
 			Destroy(bomb.gameObject);
+			seq++;
 		})
 		));
 

@@ -107,7 +107,7 @@ public class CharaController : MonoBehaviour
 	public void SwitchSprite(bool isFront)
 	{
 		// スプライトを取り出す文字列の生成
-		string srcname = "chara_rabbit_" + (isFront?"front":"back");
+		string srcname = "chara_" + kind.ToString().ToLower() + "_" + (isFront?"front":"back");
 		// Atlasの中の画像のIndexを取る
 		int index = this.GetSpriteIndex(srcname);
 		// 見つかってたら

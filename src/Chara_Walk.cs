@@ -35,7 +35,7 @@ public class Chara_Walk : State<CharaController>
 
 			// Snaps onto the target once within one step, then switches to TUG, so it never
 			// overshoots.
-			if (delta.magnitude < move.magnitude)
+			if (delta.magnitude <= move.magnitude)
 			{
 				Owner.cacheTrans.position = targetPoint;
 				Owner.ChangeState(CharaController.STATE.TUG);

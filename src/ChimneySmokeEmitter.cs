@@ -19,7 +19,10 @@ public class ChimneySmokeEmitter : MonoBehaviour
 
 	void Update()
 	{
-		// Emits on the timer even when StartEmitting has not been called.
+		if (!emitFlag)
+		{
+			return;
+		}
 		timer += Time.deltaTime;
 		if (timer > emitRate)
 		{

@@ -131,8 +131,8 @@ public static class Common
         v1 = seg2 - seg1;
         v2 = pos - seg1;
         cross = Vector3.Cross(v1, v2);
-        if (cross.magnitude >= 0.0f) return 1;
-        else if (cross.magnitude <= 0.0f) return 0;
+        if (cross.z >= 0.0f) return 1;
+        else if (cross.z <= 0.0f) return 0;
         return 1; 
     }
 
@@ -789,7 +789,7 @@ public static class Common
 
         if (animClip != null)
         {
-            animClip.wrapMode = WrapMode.Loop;
+            animClip.wrapMode = mode;
             return true;
         }
 

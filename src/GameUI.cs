@@ -533,7 +533,7 @@ public class GameUI : EX2D_GUIController
 			"onupdate",
 			(System.Action<float>)delegate(float v)
 			{
-				m_GetScoreEffect.transform.localPosition = Vector3.Lerp(basePos, basePos + Vector3.down * 20f, v);
+				m_GetScoreEffect.transform.localPosition = Vector3.Lerp(basePos, basePos + Vector3.down * 20f, 1f - v);
 				m_GetScoreEffect.transform.localScale = new Vector3(v, v, v);
 			}
 		}));

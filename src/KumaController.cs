@@ -74,6 +74,7 @@ public class KumaController : MonoBehaviour
         // The same action is replayed only when ignoreFlag is true.
         if (m_NowAction != kind || ignoreFlag==true)
         {
+            bool changed = m_NowAction != kind;
             // 行動
             m_NowAction = kind;
             m_WaitBack  = false; 
@@ -82,7 +83,7 @@ public class KumaController : MonoBehaviour
             m_NowAnimationName = this.GetActionName(m_NowAction);
 
             // 予約
-            if(m_NowAction != kind) m_Animation.CrossFade(m_NowAnimationName);
+            if(changed) m_Animation.CrossFade(m_NowAnimationName);
             else
             {
                 m_Animation.Stop();

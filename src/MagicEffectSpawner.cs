@@ -105,8 +105,8 @@ public class MagicEffectSpawner : Singleton<MagicEffectSpawner> {
 			effectCam = GameObject.FindGameObjectWithTag("MagicEffectCamera").GetComponent<Camera>();
 		Vector3 startPosition = effectCam.ScreenToWorldPoint(srcScreenPoint);
 		Vector3 endPosition = effectCam.ScreenToWorldPoint(targetScreenPoint);
-		startPosition.z = 0.0f;
-		endPosition.z = 0.0f;
+		startPosition.y = 0.0f;
+		endPosition.y = 0.0f;
 		Vector3 delta = endPosition - startPosition;
 		// Control point ballCurveDistance along delta, pushed sideways by ballCurveAmp of delta
 		// turned 90° about Y. For example, start (0,0,0) and end (10,0,0) with 0.3 and 0.3 give
@@ -274,7 +274,7 @@ public class MagicEffectSpawner : Singleton<MagicEffectSpawner> {
 
 	IEnumerator IE_Effect_Score( Vector3 srcScreenPoint , Vector3 targetScreenPoint , System.Action oncomplete)
 	{
-		GameObject magicBall = Instantiate( effectMagicBall_R2P_Prefab ) as GameObject;
+		GameObject magicBall = Instantiate( effectMagicBall_Score_Prefab ) as GameObject;
 		if (effectCam == null)
 			effectCam = GameObject.FindGameObjectWithTag("MagicEffectCamera").GetComponent<Camera>();
 		Vector3 startPosition = effectCam.ScreenToWorldPoint(srcScreenPoint);

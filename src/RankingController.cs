@@ -333,14 +333,13 @@ public class RankingController : MonoBehaviour
 
 				m_JSONRankingData = new JSONObject(www.text);
 				rankingDataField = m_JSONRankingData.GetField("rankingData");
-				ranking_status = m_JSONRankingData.GetField("status").b && rankingDataField.keys.Contains("rankingData");
+				ranking_status = string.IsNullOrEmpty(www.error) && m_JSONRankingData.GetField("status").b && rankingDataField.keys.Contains("rankingData");
 				if (ranking_status)
 				{
 					in_rankingData = rankingDataField.GetField("rankingData");
 
-					// weekly userRanking is read without a key check; unlike the overall pass, a
-					// missing field here is not guarded.
-					int weekly_my_rank = System.Convert.ToInt32(rankingDataField.GetField("userRanking").n);
+					// A player with no score this week gets no userRanking.
+					int weekly_my_rank = rankingDataField.keys.Contains("userRanking") ? System.Convert.ToInt32(rankingDataField.GetField("userRanking").n) : 0;
 
 					// 初回かつ、ギリギリ1位の人のバグ対応
 					if (0 < weekly_my_rank && weekly_my_rank <= 10) {

@@ -78,9 +78,10 @@ public class UIDialog : UIController
             actionOnYesNo(m_SelectedButton);
         }
         
-        // Clearing these stops a delegate from one dialog firing again on the next ShowYesNo or
-        // ShowOK call that passes no delegate. actionOnCancel is not cleared here.
+        // Clearing these stops a delegate from one dialog firing again on the next ShowYesNo,
+        // ShowOK or ShowCancel call.
         actionOnOK = null;
+        actionOnCancel = null;
         actionOnYesNo = null;
     }
     

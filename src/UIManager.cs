@@ -312,8 +312,8 @@ public class UIManager : MonoBehaviour
 			return false;
 		}
 		
-		// Compares alpha with 255 exactly, so a partly faded screen counts as not faded out.
-		return (filled_sprite.alpha == 255f);
+		// Alpha runs from 0 to 1; a partly faded screen counts as not faded out.
+		return (filled_sprite.alpha == 1f);
 	}
 
 	public void FadeOut(System.Action callback = null, float speed = 1f)
@@ -625,7 +625,8 @@ public class UIManager : MonoBehaviour
 		
 		// 起動成功
 		if (string.IsNullOrEmpty (www.error) && m_SendResponse != null) {
-			InterstitialStateName = m_SendResponse.GetField("status").str;
+			JSONObject status = m_SendResponse.GetField("status");
+			InterstitialStateName = status != null ? status.str : null;
 			if(InterstitialStateName == "ALWAYS"){
 				InterstitialState = INTERSTITIAL_STATE.ALWAYS;
 			}else if(InterstitialStateName == "DAY"){

@@ -36,6 +36,7 @@ public class UIModeSelect : UIController
     WebViewObject m_WebView = null;
     
 	bool	m_OneLock		= false;
+	bool	m_InBrowser		= false;
     
 	#region Override Functions
 	
@@ -387,10 +388,12 @@ public class UIModeSelect : UIController
             if (GameControllerBase.GetMarketKind() == GameControllerBase.MARKET.AU_ONE)
             {
                 Application.OpenURL("http://ac.ebis.ne.jp/tr_set.php?argument=YOUR_EBIS_ARGUMENT&ai=YOUR_EBIS_AD_ID");
+                m_InBrowser = true;
             }
             else if (GameControllerBase.GetMarketKind() == GameControllerBase.MARKET.T_STORE)
             {
                 Application.OpenURL("http://m.neocyon.com/");
+                m_InBrowser = true;
             }
             else
             {
@@ -410,6 +413,19 @@ public class UIModeSelect : UIController
         
 		ButtonLock		= false;
 		m_OneLock		= true;
+    }
+
+    /// <summary>
+    /// Back from the market page OnPushRecommend opened in the browser: its lock is released, as
+    /// OnCloseWevbiew does for the in-app page.
+    /// </summary>
+    private void OnApplicationPause(bool pause)
+    {
+        if (!pause && m_InBrowser)
+        {
+            m_InBrowser = false;
+            ButtonLock = false;
+        }
     }
     
     private void OnPushAchievement()

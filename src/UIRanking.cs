@@ -256,8 +256,8 @@ public class UIRanking : UIController
 			}
 		}
 		
-		// The weekly list is shown first, matching the tab that OnEnter highlights.
-		ChangeRankingMode(weekly_list);
+		// The weekly list is shown first, with its tab highlighted and the scroll reset.
+		OnPushWeeklyRanking();
 	}
 
 	private void UpdateMyScore()

@@ -60,9 +60,9 @@ public class UISNS : UIController
 	{
         OnButtonPush(() =>
         {
-    		// When the shrink finishes, iTween calls OnPushCloseSNS on close_button, so that
+    		// When the shrink finishes, iTween calls close_button_name on close_button, so that
     		// target must be set first through SetCloseButtonCallbackTarget.
-    		iTween.ScaleTo(m_ScaleObject, iTween.Hash("x", 0.1f, "y", 0.1f, "time", 0.3f, "islocal", true, "oncomplete", "OnPushCloseSNS", "oncompletetarget", close_button));
+    		iTween.ScaleTo(m_ScaleObject, iTween.Hash("x", 0.1f, "y", 0.1f, "time", 0.3f, "islocal", true, "oncomplete", close_button_name, "oncompletetarget", close_button));
         });
     }
 

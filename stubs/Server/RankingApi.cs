@@ -71,9 +71,8 @@ public static class RankingApi
 			}
 		}
 		JsonObject rankingData = new JsonObject { ["rankingData"] = rows };
-		// The client reads the weekly rank unguarded (0: not ranked), but the total one only when it is there: a
-		// total rank of 0 would show ranks 1..49 as the caller's window.
-		if (userRank > 0 || term != RankingStore.TOTAL)
+		// Only a ranked caller gets a rank: a total rank of 0 would show ranks 1..49 as the caller's window.
+		if (userRank > 0)
 		{
 			rankingData["userRanking"] = userRank;
 		}

@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using UnityEngine;
 using Xunit;
 
@@ -59,6 +62,23 @@ public class BootTests
 			game.Run("push UIMenu OnPushGameStart", "wait 1", "push UIModeSelect OnPushSingle");
 			Assert.True(CustomSaveData.save_field.tutorialSingle);
 			Assert.False(TestGame.IsOpen(App.UI.UITutorial));
+		}
+	}
+
+	// An ads check answered without a status counts as DISABLE.
+	[Fact]
+	public void AnAdsReplyWithoutAStatusStillReachesTheTitleMenu()
+	{
+		using (TestGame game = new TestGame("DISABLE"))
+		{
+			WebApplication ads = WebApplication.CreateSlimBuilder().Build();
+			ads.Urls.Add("http://127.0.0.1:0");
+			ads.MapGet("/ads/intchk", () => Results.Text("{}", "application/json"));
+			ads.StartAsync().Wait();
+			Environment.SetEnvironmentVariable("GAME_API_URL", ads.Urls.First() + "/");
+			game.Launch();
+			ads.StopAsync().Wait();
+			Assert.Equal(ApplicationManager.STATE.MENU, App.State.CurrentStateNo);
 		}
 	}
 

@@ -186,7 +186,8 @@ public class RankingTests
 		}
 	}
 
-	// Equal scores: the server keeps the order they were stored in; the client puts the larger data first.
+	// Equal scores: the server keeps the order they were stored in; the client puts the larger data first. Dave has
+	// no score, so neither reply gives him a rank.
 	[Fact]
 	public void EqualScoresAreShownByLargerData()
 	{
@@ -200,6 +201,7 @@ public class RankingTests
 			game.Run("push UIMenu OnPushRanking", "type Dave", "push UIRegisterRanking OnPushOKButton", "wait 1");
 			game.Until(() => Rows() != "");
 			Assert.Equal("medal_1 Bert 5 wins 3 bursts|medal_2 Cara 5 wins 2 bursts|medal_3 Anna 5 wins 1 bursts|", Rows());
+			Assert.Contains("Not ranked", App.UI.Ranking.transform.Find("m_MyRankLabel").GetComponent<UILabel>().text);
 		}
 	}
 }
