@@ -94,6 +94,11 @@ public class BlockManager : MonoBehaviour
 	/// </summary>
 	public void Clear()
 	{
+		// The rival ring outlives this manager, so its handler goes with it.
+		if (rivalCircle != null)
+		{
+			rivalCircle.onRemoveDelegate -= HandleRemovedFromRivalCircle;
+		}
 		if (attackChoco != null)
 		{
 			Destroy(attackChoco.gameObject);

@@ -71,6 +71,9 @@ public class UIDialog : UIController
         {
             actionOnCancel();
         }
+        // Cleared before the Yes/No delegate runs, so a cancel handler that it sets through
+        // ShowCancel is kept.
+        actionOnCancel = null;
         // The Yes/No delegate runs whatever was selected, including NONE when closed by
         // OnPushClose or the back button.
         if (actionOnYesNo != null)
@@ -78,10 +81,9 @@ public class UIDialog : UIController
             actionOnYesNo(m_SelectedButton);
         }
         
-        // Clearing these stops a delegate from one dialog firing again on the next ShowYesNo,
-        // ShowOK or ShowCancel call.
+        // Clearing these stops a delegate from one dialog firing again on the next ShowYesNo or
+        // ShowOK call that passes no delegate.
         actionOnOK = null;
-        actionOnCancel = null;
         actionOnYesNo = null;
     }
     

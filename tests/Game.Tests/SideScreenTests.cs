@@ -243,6 +243,9 @@ public class SideScreenTests
 			game.Run("push UIModeSelect OnPushMultiNearby", "push UIDialog OnPushYes", "show", "push UIDialog OnPushOK");
 			Assert.Contains("m_ButtonOK/Label: Cancel", game.Output.ToString());
 			Assert.False(TestGame.IsOpen(App.UI.Dialog));
+			// Cancel stops the location search, so the name entry before a nearby match never opens.
+			game.Run("wait 3");
+			Assert.False(TestGame.IsOpen(App.UI.RegisterRanking));
 			game.Run("push UIModeSelect OnPushMultiNearby", "push UIDialog OnPushClose", "wait 0.4");
 			Assert.False(TestGame.IsOpen(App.UI.Dialog));
 			game.Run("push UIModeSelect OnPushMultiNearby");

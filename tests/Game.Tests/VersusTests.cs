@@ -95,6 +95,13 @@ public class VersusTests
 				Play(game, "push UIResultClear OnReMatch");
 				Assert.Equal("Carol", Singleton<MatchingController>.GetInstance().RivalName);
 				Assert.Empty(RivalRing.balls);
+				// Carol's chain builds one sweet: the first match's manager no longer hears her ring.
+				carol.Move(1, 2, 0, new[] { 2, 2, 1, 0, 0, 1, 1 });
+				Settle(game);
+				carol.Move(2, 0, 0, new int[1], 0, 2);
+				Settle(game);
+				Settle(game);
+				Assert.Single(Object.FindObjectsOfType(typeof(AttackChoco)));
 			}
 		}
 	}
