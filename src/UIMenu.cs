@@ -22,6 +22,7 @@ public class UIMenu : UIController
     WebViewObject m_WebView = null;
     
 	bool	m_OneLock		= false;
+	bool	m_InBrowser		= false;
     
 	private void Update()
 	{
@@ -243,10 +244,12 @@ public class UIMenu : UIController
             if (GameControllerBase.GetMarketKind() == GameControllerBase.MARKET.AU_ONE)
             {
                 Application.OpenURL("http://ac.ebis.ne.jp/tr_set.php?argument=YOUR_EBIS_ARGUMENT&ai=YOUR_EBIS_AD_ID");
+                m_InBrowser = true;
             }
             else if (GameControllerBase.GetMarketKind() == GameControllerBase.MARKET.T_STORE)
             {
                 Application.OpenURL("http://m.neocyon.com/");
+                m_InBrowser = true;
             }
             else
             {
@@ -268,6 +271,19 @@ public class UIMenu : UIController
         
 		ButtonLock		= false;
 		m_OneLock		= true;
+    }
+
+    /// <summary>
+    /// Back from the market page OnPushRecommend opened in the browser: its lock is released, as
+    /// OnCloseWevbiew does for the in-app page.
+    /// </summary>
+    private void OnApplicationPause(bool pause)
+    {
+        if (!pause && m_InBrowser)
+        {
+            m_InBrowser = false;
+            ButtonLock = false;
+        }
     }
     
     private void OnPushAchievement()

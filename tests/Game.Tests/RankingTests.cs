@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using UnityEngine;
 using Xunit;
 
@@ -202,6 +205,27 @@ public class RankingTests
 			game.Until(() => Rows() != "");
 			Assert.Equal("medal_1 Bert 5 wins 3 bursts|medal_2 Cara 5 wins 2 bursts|medal_3 Anna 5 wins 1 bursts|", Rows());
 			Assert.Contains("Not ranked", App.UI.Ranking.transform.Find("m_MyRankLabel").GetComponent<UILabel>().text);
+		}
+	}
+
+	// The weekly request fails: the overall lists from the first reply are still shown.
+	[Fact]
+	public void AFailedWeeklyRequestKeepsTheOverallRanking()
+	{
+		using (TestGame game = new TestGame("DISABLE"))
+		{
+			WebApplication api = WebApplication.CreateSlimBuilder().Build();
+			api.Urls.Add("http://127.0.0.1:0");
+			api.MapPost("/ranking/get", async (HttpRequest request) => (await request.ReadFormAsync())["ranking_term"] == "2" ? Results.StatusCode(500)
+				: Results.Text("{\"status\":true,\"rankingData\":{\"rankingData\":{\"1\":{\"userName\":\"Anna\",\"score\":5,\"data\":\"1\"}}}}", "application/json"));
+			api.StartAsync().Wait();
+			Environment.SetEnvironmentVariable("GAME_API_URL", api.Urls.First() + "/");
+			game.Launch();
+			game.Run("push UIMenu OnPushRanking", "type Dave", "push UIRegisterRanking OnPushOKButton", "wait 1");
+			game.Until(() => App.UI.Ranking.transform.Find("m_MyRankLabel").GetComponent<UILabel>().text.Contains("Not ranked"));
+			api.StopAsync().Wait();
+			game.Run("push UIRanking OnPushTopRankerRanking");
+			Assert.Equal("medal_1 Anna 5 wins 1 bursts|", Rows());
 		}
 	}
 }
