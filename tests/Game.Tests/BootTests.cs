@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using UnityEngine;
@@ -71,11 +70,7 @@ public class BootTests
 	{
 		using (TestGame game = new TestGame("DISABLE"))
 		{
-			WebApplication ads = WebApplication.CreateSlimBuilder().Build();
-			ads.Urls.Add("http://127.0.0.1:0");
-			ads.MapGet("/ads/intchk", () => Results.Text("{}", "application/json"));
-			ads.StartAsync().Wait();
-			Environment.SetEnvironmentVariable("GAME_API_URL", ads.Urls.First() + "/");
+			WebApplication ads = TestGame.Serve(app => app.MapGet("/ads/intchk", () => Results.Text("{}", "application/json")));
 			game.Launch();
 			ads.StopAsync().Wait();
 			Assert.Equal(ApplicationManager.STATE.MENU, App.State.CurrentStateNo);

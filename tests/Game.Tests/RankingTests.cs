@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -16,6 +15,7 @@ public class RankingTests
 	const AppStateResult.KIND W = AppStateResult.KIND.WIN;
 
 	static GameObject NameAlert { get { return App.UI.RegisterRanking.transform.Find("m_NameAlert").gameObject; } }
+	static string MyRank { get { return App.UI.Ranking.transform.Find("m_MyRankLabel").GetComponent<UILabel>().text; } }
 
 	// A new player presses Multi in mode select and registers in the dialog that opens; the matching starts.
 	static void Register(TestGame game, string name)
@@ -138,7 +138,7 @@ public class RankingTests
 			OpenRanking(game, "Dave");
 			string wins = "medal_1 Cara 4 wins 0 bursts|medal_2 *Dave *3 wins 0 bursts|medal_3 Bert 1 wins 1 bursts| Anna 1 wins 0 bursts 4.|";
 			Assert.Equal(wins, Rows());
-			Assert.Equal("Rank *2.", App.UI.Ranking.transform.Find("m_MyRankLabel").GetComponent<UILabel>().text.Replace("[-]", "").Replace("[FFFFFF]", "*"));
+			Assert.Equal("Rank *2.", MyRank.Replace("[-]", "").Replace("[FFFFFF]", "*"));
 			Assert.Equal("Sprite (rank_02)", Icons());
 			game.Run("push UIRanking OnPushTopRankerRanking");
 			Assert.Equal(wins, Rows());
@@ -204,7 +204,7 @@ public class RankingTests
 			game.Run("push UIMenu OnPushRanking", "type Dave", "push UIRegisterRanking OnPushOKButton", "wait 1");
 			game.Until(() => Rows() != "");
 			Assert.Equal("medal_1 Bert 5 wins 3 bursts|medal_2 Cara 5 wins 2 bursts|medal_3 Anna 5 wins 1 bursts|", Rows());
-			Assert.Contains("Not ranked", App.UI.Ranking.transform.Find("m_MyRankLabel").GetComponent<UILabel>().text);
+			Assert.Contains("Not ranked", MyRank);
 		}
 	}
 
@@ -214,15 +214,11 @@ public class RankingTests
 	{
 		using (TestGame game = new TestGame("DISABLE"))
 		{
-			WebApplication api = WebApplication.CreateSlimBuilder().Build();
-			api.Urls.Add("http://127.0.0.1:0");
-			api.MapPost("/ranking/get", async (HttpRequest request) => (await request.ReadFormAsync())["ranking_term"] == "2" ? Results.StatusCode(500)
-				: Results.Text("{\"status\":true,\"rankingData\":{\"rankingData\":{\"1\":{\"userName\":\"Anna\",\"score\":5,\"data\":\"1\"}}}}", "application/json"));
-			api.StartAsync().Wait();
-			Environment.SetEnvironmentVariable("GAME_API_URL", api.Urls.First() + "/");
+			WebApplication api = TestGame.Serve(app => app.MapPost("/ranking/get", async (HttpRequest request) => (await request.ReadFormAsync())["ranking_term"] == "2" ? Results.StatusCode(500)
+				: Results.Text("{\"status\":true,\"rankingData\":{\"rankingData\":{\"1\":{\"userName\":\"Anna\",\"score\":5,\"data\":\"1\"}}}}", "application/json")));
 			game.Launch();
 			game.Run("push UIMenu OnPushRanking", "type Dave", "push UIRegisterRanking OnPushOKButton", "wait 1");
-			game.Until(() => App.UI.Ranking.transform.Find("m_MyRankLabel").GetComponent<UILabel>().text.Contains("Not ranked"));
+			game.Until(() => MyRank.Contains("Not ranked"));
 			api.StopAsync().Wait();
 			game.Run("push UIRanking OnPushTopRankerRanking");
 			Assert.Equal("medal_1 Anna 5 wins 1 bursts|", Rows());

@@ -42,6 +42,17 @@ sealed class TestGame : IDisposable
 		Until(() => IsOpen(App.UI.Menu) || IsOpen(App.UI.FortuneTelling));
 	}
 
+	// A server of the test's own in the stand-in's place, for a reply the stand-in never gives; the game talks to it.
+	public static WebApplication Serve(Action<WebApplication> map)
+	{
+		WebApplication app = WebApplication.CreateSlimBuilder().Build();
+		app.Urls.Add("http://127.0.0.1:0");
+		map(app);
+		app.StartAsync().Wait();
+		Environment.SetEnvironmentVariable("GAME_API_URL", app.Urls.First() + "/");
+		return app;
+	}
+
 	public static bool IsOpen(UIController panel)
 	{
 		return panel != null && panel.gameObject.activeSelf;
