@@ -14,15 +14,8 @@ public class TimeClock : Singleton<TimeClock>
 	[SerializeField]
 	private Vector3 m_MultiPosition;
 
-	/// <summary>
-	/// Negative values show as zero.
-	/// </summary>
 	public void SetTime(float remaining)
 	{
-		if (remaining < 0f)
-		{
-			remaining = 0f;
-		}
 		m_TimeBoard.SetTime(remaining);
 	}
 

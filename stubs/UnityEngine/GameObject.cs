@@ -95,7 +95,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		// Scene data can't be had: null serialized engine/plug-in fields get blank stand-ins (see CONVENTIONS.md).
+		// Scene data can't be had: null serialized engine/plug-in fields get blank stand-ins.
 		internal static void FillPlaceholders(Component owner, object target, int depth)
 		{
 			foreach (FieldInfo f in Reflect.SerializedFields(target.GetType()))

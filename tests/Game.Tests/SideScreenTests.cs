@@ -12,7 +12,7 @@ public class SideScreenTests
 		return shown != null ? shown.Url : "";
 	}
 
-	// The result screen as a finished single game leaves it (no played game in this branch yet).
+	// The result screen as a finished single game leaves it, reached without playing one.
 	static void ShowResult(TestGame game)
 	{
 		App.UI.SetResult(AppStateResult.KIND.WIN, 0, 0, 1200, 0, 1500, 1500, "", "", 0, 0, 0, 0);
