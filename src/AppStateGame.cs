@@ -120,7 +120,7 @@ public class AppStateGame : State<ApplicationManager>
 		}
 
 		m_Circle = GameObject.FindGameObjectWithTag("Circle").GetComponent<Circle>();
-		m_Circle.onHitDeletage += HandleHit;
+		m_Circle.onHitDelegate += HandleHit;
 		m_Circle.onAddDelegate += HandleAdd;
 		m_Circle.onRemoveDelegate += HandleRemove;
 		m_Circle.onSnappedDelegate += HandleSnapped;
@@ -160,7 +160,7 @@ public class AppStateGame : State<ApplicationManager>
 		popup.StopAllCoroutines();
 		popup.onComplete = null;
 		// The ring outlives the game; this game's BlockManager hooked it too and goes with the game.
-		m_Circle.onHitDeletage = null;
+		m_Circle.onHitDelegate = null;
 		m_Circle.onAddDelegate = null;
 		m_Circle.onRemoveDelegate = null;
 		m_Circle.onSnappedDelegate = null;

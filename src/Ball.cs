@@ -152,7 +152,7 @@ public class Ball : MonoBehaviour
         m_Sprite.Commit();
 
         // Ojamaアニメーション処理
-        if (id == 6
+        if (id == Constants.blockBallId
             && m_SpriteAnimation != null)
         {
             m_SpriteAnimation.Play("OjamaSpriteAnimation");
@@ -269,7 +269,7 @@ public class Ball : MonoBehaviour
         while (true)
         {
             float deltaTime = 0;
-            if (id == 6)
+            if (id == Constants.blockBallId)
             {
                 deltaTime = Time.deltaTime * 2;
             }
@@ -464,13 +464,12 @@ public class Ball : MonoBehaviour
         if (isGhost)
         {
             time += Time.deltaTime;
-            var rad = time * Mathf.PI * 2 * 1.5f;
-            var scale = Vector3.one * (1 + Mathf.Sin(rad) * 0.125f);
-            transform.localScale = scale;
+            var rad = time * Mathf.PI * 2 * Constants.ghostAnimationSpeed;
+            transform.localScale = Vector3.one * (Constants.ghostBaseScale + Mathf.Sin(rad) * Constants.ghostAnimationRange);
         }
 
-        // While appearing, the shared removal timer is advanced too, but it only acts when
-        // removing is set.
+        // While appearing, the removal animation is stepped too; it does nothing unless removing
+        // is set.
         if (appearing)
         {
             UpdateRemovingAnimation(Time.deltaTime);
@@ -482,7 +481,7 @@ public class Ball : MonoBehaviour
         }
 
         //Ojamaは常時アニメーション
-        if (id == 6
+        if (id == Constants.blockBallId
             && !paused 
             && m_Animation != null
             && m_Animation.enabled == false)

@@ -40,7 +40,7 @@ public static class BallGenerator
     public static Ball GenerateRandomBall(OWNER owner = OWNER.PLAYER)
     {
         // Picks among ids 0 to 4 only; id 6 never comes from this overload.
-        var id = UnityEngine.Random.Range(0, 5);
+        var id = UnityEngine.Random.Range(0, Constants.ballTypes);
         return GenerateBall(id, owner);
     }
 
@@ -93,7 +93,7 @@ public static class BallGenerator
     /// <returns></returns>
     public static int GetCircleSize(int circleStep)
     {
-        return 15;
+        return GameParams.defaultCircleSize;
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ public static class BallGenerator
         var ballIds = new List<int>();
         for (int placeCount = 0; placeCount < circleSize;)
         {
-            int num = UnityEngine.Random.Range(0f, 100f) > 25f ? 1 : 2;
+            int num = UnityEngine.Random.Range(0f, 100f) > Constants.generateDoubleBallsPercentage ? 1 : 2;
 
             int ballId = -1;
             // The last run may close the ring against the first run, so its ids are drawn freely

@@ -15,8 +15,8 @@ public class CameraSizeFixer : MonoBehaviour
 	{
 		// Keeps the visible width constant: size = baseSize × baseAspect ÷ screenAspect. With base
 		// 640×960 at size 480, a 640×1136 screen gets about 568.
-		double baseAspect = baseCameraSize*(baseScreenWidth/baseScreenHeight);
-		double newSize = baseAspect/((double)Screen.width / (double)Screen.height);
+		double baseHalfWidth = baseCameraSize*(baseScreenWidth/baseScreenHeight);
+		double newSize = baseHalfWidth/((double)Screen.width / (double)Screen.height);
 		camera.orthographicSize = (float)newSize;
 	}
 }

@@ -21,7 +21,7 @@ public class Circle : MonoBehaviour
     private float fixRotation = 0;
 
     public delegate void OnHitDelegate(Ball ball);
-    public OnHitDelegate onHitDeletage;
+    public OnHitDelegate onHitDelegate;
 
     public delegate void OnAddDelegate(Ball ball, int ballIndex);
     public OnAddDelegate onAddDelegate;
@@ -240,8 +240,8 @@ public class Circle : MonoBehaviour
                 }
 
                 // Half a unit further out than the ring, so the preview sits outside the balls.
-                float ghostDiameter = radius + 0.5f;
-                Vector3 offset = Quaternion.Euler(0, 0, -ghostRotationOffset) * new Vector3(ghostDiameter * distance, 0, 0);
+                float ghostRadius = radius + 0.5f;
+                Vector3 offset = Quaternion.Euler(0, 0, -ghostRotationOffset) * new Vector3(ghostRadius * distance, 0, 0);
 
                 ghostBall.UpdatePosition(offset);
 
@@ -249,16 +249,16 @@ public class Circle : MonoBehaviour
                 prevGhostIndex = i;
             }
 
-            float diameter = radius;
+            float ballRadius = radius;
 
             if (warning > 0)
             {
                 // Perlin noise in [0,1) shifted by -0.5 gives a radial jitter of up to ±0.075 per
                 // warning level. It varies per ball index and over time.
-                diameter += ((float)Mathf.PerlinNoise(i, Time.time * 20f) - 0.5f) * (0.15f * warning);
+                ballRadius += (Mathf.PerlinNoise(i, Time.time * 20f) - 0.5f) * (0.15f * warning);
             }
 
-            Vector3 o = Quaternion.Euler(0, 0, -rotationOffset) * new Vector3(diameter * distance, 0, 0);
+            Vector3 o = Quaternion.Euler(0, 0, -rotationOffset) * new Vector3(ballRadius * distance, 0, 0);
 
             currentNode.Value.UpdatePosition(o);
 
@@ -310,7 +310,7 @@ public class Circle : MonoBehaviour
     {
         foreach (Ball ball in balls)
         {
-            if (ball.id < 5)
+            if (ball.id < Constants.ballTypes)
             {
                 return true;
             }
@@ -328,7 +328,7 @@ public class Circle : MonoBehaviour
         LinkedListNode<Ball> currentNode = this.balls.First;
 
         float circumference = CalculateCircumference();
-        float onedegree = 360 / circumference / 2;
+        float halfSlotAngle = 360 / circumference / 2;
         float rotationOffset = currentRotation;
 
         float diffAngle = Quaternion.LookRotation(Vector3.up).eulerAngles.y - 90;
@@ -342,11 +342,11 @@ public class Circle : MonoBehaviour
 
         for (int i = 0; i < this.balls.Count; i++)
         {
-            rotationOffset += onedegree;
+            rotationOffset += halfSlotAngle;
 
             float diff = Utility.CalculateDiffDegree(rotationOffset, diffAngle);
 
-            if (Mathf.Abs(diff) <= onedegree)
+            if (Mathf.Abs(diff) <= halfSlotAngle)
             {
                 if (diff <= 0)
                 {
@@ -365,7 +365,7 @@ public class Circle : MonoBehaviour
             }
 
             currentNode = GetNextBallNode(currentNode);
-            rotationOffset += onedegree;
+            rotationOffset += halfSlotAngle;
         }
 
         Reposition(currentRotation);
@@ -399,9 +399,7 @@ public class Circle : MonoBehaviour
 
         ball.transform.parent = this.transform;
 
-        Vector3 worldPos = ball.transform.position;
-
-        ball.PlayAddingAnimation(worldPos);
+        ball.PlayAddingAnimation(ball.transform.position);
     }
 
     public void AddBall(int index, Ball ball)
@@ -420,9 +418,7 @@ public class Circle : MonoBehaviour
 
         ball.transform.parent = this.transform;
 
-        Vector3 worldPos = ball.transform.position;
-
-        ball.PlayAddingAnimation(worldPos);
+        ball.PlayAddingAnimation(ball.transform.position);
     }
 
     /// <summary>
@@ -519,26 +515,26 @@ public class Circle : MonoBehaviour
     /// </summary>
     private bool CheckNeighborChain(LinkedListNode<Ball> node, int id)
     {
-        LinkedListNode<Ball> prev = GetNextBallNode(node);
-        LinkedListNode<Ball> next = GetPreviousBallNode(node);
+        LinkedListNode<Ball> nodeOne = GetNextBallNode(node);
+        LinkedListNode<Ball> nodeTwo = GetPreviousBallNode(node);
 
-        if (id < 5 && id == prev.Value.id && id == next.Value.id)
+        if (id < Constants.ballTypes && id == nodeOne.Value.id && id == nodeTwo.Value.id)
         {
             return true;
         }
 
-        prev = GetNextBallNode(node);
-        next = GetNextBallNode(prev);
+        nodeOne = GetNextBallNode(node);
+        nodeTwo = GetNextBallNode(nodeOne);
 
-        if (id < 5 && id == prev.Value.id && id == next.Value.id)
+        if (id < Constants.ballTypes && id == nodeOne.Value.id && id == nodeTwo.Value.id)
         {
             return true;
         }
 
-        prev = GetPreviousBallNode(node);
-        next = GetPreviousBallNode(prev);
+        nodeOne = GetPreviousBallNode(node);
+        nodeTwo = GetPreviousBallNode(nodeOne);
 
-        if (id < 5 && id == prev.Value.id && id == next.Value.id)
+        if (id < Constants.ballTypes && id == nodeOne.Value.id && id == nodeTwo.Value.id)
         {
             return true;
         }
@@ -555,7 +551,7 @@ public class Circle : MonoBehaviour
         LinkedListNode<Ball> currentNode = this.balls.First;
 
         float circumference = CalculateCircumference();
-        float onedegree = 360 / circumference / 2;
+        float halfSlotAngle = 360 / circumference / 2;
         float rotationOffset = currentRotation;
 
         float diffAngle = Quaternion.LookRotation(Vector3.up).eulerAngles.y - 90;
@@ -563,17 +559,17 @@ public class Circle : MonoBehaviour
 
         for (int i = 0; i < this.balls.Count; i++)
         {
-            rotationOffset += onedegree;
+            rotationOffset += halfSlotAngle;
 
             float diff = Utility.CalculateDiffDegree(rotationOffset, diffAngle);
 
-            if (Mathf.Abs(diff) <= onedegree)
+            if (Mathf.Abs(diff) <= halfSlotAngle)
             {
                 break;
             }
 
             currentNode = GetNextBallNode(currentNode);
-            rotationOffset += onedegree;
+            rotationOffset += halfSlotAngle;
         }
 
         return currentNode.Value;
@@ -588,7 +584,7 @@ public class Circle : MonoBehaviour
         List<Vector3> worldPositions = new List<Vector3>();
         List<Vector3> screenPositions = new List<Vector3>();
 
-        List<Ball> erRemovedBalls = new List<Ball>();
+        List<Ball> removedBalls = new List<Ball>();
 
         Vector3 center = Vector3.zero;
 
@@ -599,7 +595,7 @@ public class Circle : MonoBehaviour
                 ball.removing = true;
                 ball.removeByItem = true;
                 ball.chainCount = 1;
-                erRemovedBalls.Add(ball);
+                removedBalls.Add(ball);
 
                 worldPositions.Add(ball.transform.position);
                 screenPositions.Add(circleCamera.WorldToScreenPoint(ball.transform.position));
@@ -621,24 +617,24 @@ public class Circle : MonoBehaviour
             center = CalculateCenterPosition(worldPositions.ToArray());
         }
 
-        if (onRemoveDelegate != null && erRemovedBalls.Count > 0)
-            onRemoveDelegate(erRemovedBalls.Count, erRemovedBalls.ToArray(), center, screenPositions.ToArray(), 1, true);
+        if (onRemoveDelegate != null && removedBalls.Count > 0)
+            onRemoveDelegate(removedBalls.Count, removedBalls.ToArray(), center, screenPositions.ToArray(), 1, true);
     }
 
     public void RemoveAllBlocks()
     {
         foreach (Ball ball in balls)
         {
-            if (ball.id == 6)
+            if (ball.id == Constants.blockBallId)
             {
                 ball.removing = true;
             }
         }
     }
 
-    protected LinkedListNode<Ball> GetNextBallNode(LinkedListNode<Ball> ball)
+    protected LinkedListNode<Ball> GetNextBallNode(LinkedListNode<Ball> node)
     {
-        LinkedListNode<Ball> nextNode = ball.Next;
+        LinkedListNode<Ball> nextNode = node.Next;
         if (nextNode == null)
         {
             nextNode = this.balls.First;
@@ -647,9 +643,9 @@ public class Circle : MonoBehaviour
         return nextNode;
     }
 
-    protected LinkedListNode<Ball> GetPreviousBallNode(LinkedListNode<Ball> ball)
+    protected LinkedListNode<Ball> GetPreviousBallNode(LinkedListNode<Ball> node)
     {
-        LinkedListNode<Ball> prevNode = ball.Previous;
+        LinkedListNode<Ball> prevNode = node.Previous;
         if (prevNode == null)
         {
             prevNode = balls.Last;
@@ -716,7 +712,7 @@ public class Circle : MonoBehaviour
     /// </summary>
     public void UpdateBalls()
     {
-        bool isRemoving = false;
+        bool removedAny = false;
         int count = this.balls.Count;
         LinkedListNode<Ball> currentNode = this.balls.First;
 
@@ -740,7 +736,7 @@ public class Circle : MonoBehaviour
                 ball.UpdateRemovingAnimation(Time.deltaTime);
                 if (!ball.removing)
                 {
-                    isRemoving = true;
+                    removedAny = true;
                     if (maxChain < ball.chainCount)
                     {
                         maxChain = ball.chainCount;
@@ -761,7 +757,7 @@ public class Circle : MonoBehaviour
             currentNode = nextNode;
         }
 
-        if (isRemoving)
+        if (removedAny)
         {
             foreach (Ball ball in balls)
             {
@@ -785,7 +781,7 @@ public class Circle : MonoBehaviour
 
         // Garbage is sent only by the local player's ring, and only after all removals and chain
         // checks have settled.
-        if (App.GameControl.IsMultiPlaying && !rivalFlag && !burstParticle && !removingNow && !isRemoving && !removing && removingCount <= 0)
+        if (App.GameControl.IsMultiPlaying && !rivalFlag && !burstParticle && !removingNow && !removedAny && !removing && removingCount <= 0)
         {
             if (BattleManager.GetInstance().blockManager != null)
             {
@@ -805,14 +801,14 @@ public class Circle : MonoBehaviour
     /// </summary>
     public bool EraseBalls(int chainCount, bool removeByItem)
     {
-        List<Vector3> worldPositions = new List<Vector3>();
+        List<Vector3> screenPositions = new List<Vector3>();
         List<Ball> removedBalls = new List<Ball>();
 
         bool removingNow = false;
 
         LinkedListNode<Ball> currentNode = this.balls.First;
 
-        Vector3 parceCenter = Vector3.zero;
+        Vector3 center = Vector3.zero;
 
         for (int i = 0; i < this.balls.Count; i++)
         {
@@ -824,19 +820,19 @@ public class Circle : MonoBehaviour
 
             // Id 6 balls never start or join a run. They are cleared only when they sit directly
             // next to a cleared run.
-            if (currentNode.Value.id == 6)
+            if (currentNode.Value.id == Constants.blockBallId)
             {
                 currentNode = GetNextBallNode(currentNode);
                 continue;
             }
 
-            if (currentNode.Value.id == 7)
+            if (currentNode.Value.id == Constants.blastBallId)
             {
                 LinkedListNode<Ball> prevNode = GetPreviousBallNode(currentNode);
                 LinkedListNode<Ball> nextNode = GetNextBallNode(currentNode);
 
                 int first = removedBalls.Count;
-                // With one or two balls the neighbours can be the ball itself. The comparison
+                // With a single ball both neighbours are the ball itself. The comparison
                 // stops it being added twice.
                 if (prevNode != currentNode && !prevNode.Value.removing)
                 {
@@ -859,10 +855,10 @@ public class Circle : MonoBehaviour
                     tmpPositions.Add(ball.transform.position);
 
                     Vector3 screenPosition = circleCamera.WorldToScreenPoint(ball.transform.position);
-                    worldPositions.Add(screenPosition);
+                    screenPositions.Add(screenPosition);
                 }
 
-                parceCenter = CalculateCenterPosition(tmpPositions.ToArray());
+                center = CalculateCenterPosition(tmpPositions.ToArray());
             }
             else
             {
@@ -897,14 +893,14 @@ public class Circle : MonoBehaviour
                             tmpPositions.Add(tmpCurrentNode.Value.transform.position);
 
                             Vector3 screenPosition = circleCamera.WorldToScreenPoint(tmpCurrentNode.Value.transform.position);
-                            worldPositions.Add(screenPosition);
+                            screenPositions.Add(screenPosition);
                             removedBalls.Add(tmpCurrentNode.Value);
 
                             tmpCurrentNode = GetNextBallNode(tmpCurrentNode);
                         }
                         else
                         {
-                            parceCenter = CalculateCenterPosition(tmpPositions.ToArray());
+                            center = CalculateCenterPosition(tmpPositions.ToArray());
                             tmpPositions.Clear();
                             break;
                         }
@@ -912,7 +908,7 @@ public class Circle : MonoBehaviour
 
                     if (tmpPositions.Count > 0)
                     {
-                        parceCenter = CalculateCenterPosition(tmpPositions.ToArray());
+                        center = CalculateCenterPosition(tmpPositions.ToArray());
                         tmpPositions.Clear();
                     }
 
@@ -920,14 +916,14 @@ public class Circle : MonoBehaviour
 
                     foreach (Ball ball in blockBalls)
                     {
-                        if (ball.id == 6)
+                        if (ball.id == Constants.blockBallId)
                         {
                             removingNow = true;
                             ball.removing = true;
                             ball.removeByItem = removeByItem;
 
                             Vector3 screenPosition = circleCamera.WorldToScreenPoint(ball.transform.position);
-                            worldPositions.Add(screenPosition);
+                            screenPositions.Add(screenPosition);
                             removedBalls.Add(ball);
                         }
                     }
@@ -938,7 +934,7 @@ public class Circle : MonoBehaviour
         }
 
         if (onRemoveDelegate != null && removedBalls.Count > 0)
-            onRemoveDelegate(removedBalls.Count, removedBalls.ToArray(), parceCenter, worldPositions.ToArray(), chainCount + 1, removeByItem);
+            onRemoveDelegate(removedBalls.Count, removedBalls.ToArray(), center, screenPositions.ToArray(), chainCount + 1, removeByItem);
 
         return removingNow;
     }
@@ -1002,7 +998,7 @@ public class Circle : MonoBehaviour
         bool find = false;
 
         // Id 7 always blinks both landing neighbours.
-        if (willShoot.id == tmpNode3.id && willShoot.id == tmpNode1.id || willShoot.id == 7)
+        if (willShoot.id == tmpNode3.id && willShoot.id == tmpNode1.id || willShoot.id == Constants.blastBallId)
         {
             tmpNode3.removeBlink = true;
             tmpNode1.removeBlink = true;
@@ -1077,7 +1073,7 @@ public class Circle : MonoBehaviour
     /// </summary>
     private Vector3 CalculateCenterPosition(Vector3[] positions)
     {
-        Vector3 parceCenter = Vector3.zero;
+        Vector3 center = Vector3.zero;
 
         if (positions.Length % 2 == 0)
         {
@@ -1092,18 +1088,18 @@ public class Circle : MonoBehaviour
             Vector3 selected1 = positions[half];
             Vector3 selected2 = positions[half2];
 
-            parceCenter = (selected1 + selected2) / 2;
-            parceCenter = circleCamera.WorldToScreenPoint(parceCenter);
+            center = (selected1 + selected2) / 2;
+            center = circleCamera.WorldToScreenPoint(center);
         }
         else
         {
             int half = (positions.Length - 1) / 2;
 
-            parceCenter = positions[half];
-            parceCenter = circleCamera.WorldToScreenPoint(parceCenter);
+            center = positions[half];
+            center = circleCamera.WorldToScreenPoint(center);
         }
 
-        return parceCenter;
+        return center;
     }
 
     public void SetGhost(int id)
@@ -1111,7 +1107,7 @@ public class Circle : MonoBehaviour
         string spriteName = Constants.ballSpriteNames[id];
         ghostBall.Init(id, spriteName);
         Color color = Color.white;
-        color.a = 0.6f;
+        color.a = Constants.ghostAlpha;
         ghostBall.color = color;
     }
 
@@ -1162,9 +1158,9 @@ public class Circle : MonoBehaviour
     public void OnHit(Ball ball)
     {
         Debug.Log("Circle On Hit");
-        if (onHitDeletage != null)
+        if (onHitDelegate != null)
         {
-            onHitDeletage(ball);
+            onHitDelegate(ball);
         }
     }
 }

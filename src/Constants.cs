@@ -49,7 +49,7 @@ public static class Constants {
 	public const float timeBeforeReadyGo = 1f;
 	
 	public const float defaultTime = 30f;						//スタンバイ中の円を消す際の円の収縮時間
-	public const float clrcleClearTime = 30f;					//円を収縮する時間
+	public const float circleClearTime = 30f;					//円を収縮する時間
 	public const float circleMinRatio = 1.5f;
 	public const float circleMaxRatio = 10;
 	public const float movementDivisor = 2f;

@@ -198,7 +198,7 @@ public class RivalCircle : Circle
         shooting = true;
         
         // アイテムボール生成
-        Ball ball = BallGenerator.GenerateBall(5, this.ballOwner);
+        Ball ball = BallGenerator.GenerateBall(Constants.itemBallId, this.ballOwner);
         ball.transform.parent = this.transform;
         ball.transform.localScale = Vector3.one;
         ball.transform.localPosition = Vector3.zero;

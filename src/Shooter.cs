@@ -135,7 +135,7 @@ public class Shooter : MonoBehaviour
             }
             
             // ブラストボール
-            if(ball.id == 7)
+            if(ball.id == Constants.blastBallId)
             {
                 isValid = true;
             }
@@ -168,7 +168,7 @@ public class Shooter : MonoBehaviour
     // アイテムボール追加
     public void AddItemBall(Vector3 appearPosition)
     {
-        Ball ball = BallGenerator.GenerateBall(5, this.circle.ballOwner);
+        Ball ball = BallGenerator.GenerateBall(Constants.itemBallId, this.circle.ballOwner);
         // The item ball goes to the front so it is the next ball shot.
         balls.Insert(0, ball);
 
@@ -242,7 +242,7 @@ public class Shooter : MonoBehaviour
             Ball ball = null;
             if(blastBallCount > 0)
             {
-                ball = BallGenerator.GenerateBall(7, this.circle.ballOwner);
+                ball = BallGenerator.GenerateBall(Constants.blastBallId, this.circle.ballOwner);
                 blastBallCount--;
             }
             else
@@ -271,7 +271,7 @@ public class Shooter : MonoBehaviour
         foreach(Ball ball in circle.balls)
         {
             // アイテムボールは無視
-            if(ball.id >= 5)
+            if(ball.id >= Constants.ballTypes)
             {
                 continue;
             }
@@ -297,12 +297,12 @@ public class Shooter : MonoBehaviour
             }
             
             // アイテムボール
-            if(ball.id >= 5)
+            if(ball.id >= Constants.ballTypes)
             {
                 continue;
             }
             
-            BallGenerator.InitBall(ball, 7);
+            BallGenerator.InitBall(ball, Constants.blastBallId);
             
             count--;
         }
