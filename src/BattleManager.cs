@@ -132,13 +132,13 @@ public class BattleManager : AppStateGameEventReceiverBase
 		/// </summary>
 		public override void RegisterEvents (AppStateGame gameState)
 		{
-				MatchingController instance = Singleton<MatchingController>.GetInstance ();
+				MatchingController matching = Singleton<MatchingController>.GetInstance ();
 
 				gameState.GameStarted += new System.EventHandler<GameStartedEventArgs> (HandleGameStateGameStarted);
 				gameState.GameCompleted += new System.EventHandler<GameCompletedEventArgs> (HandleGameStateGameCompleted);
 				gameState.RemovedFromCircle += new System.EventHandler<RemovedFromCircleEventArgs> (HandleGameStateRemovedFromCircle);
-				if (instance != null) {
-						instance.onResultSyncFinished += HandleResultSyncFinished;
+				if (matching != null) {
+						matching.onResultSyncFinished += HandleResultSyncFinished;
 				}
 
 				if (!App.GameControl.IsMultiPlaying) {
@@ -160,18 +160,18 @@ public class BattleManager : AppStateGameEventReceiverBase
 				
 				// Unlike the result-sync hookup above, this line does not check the controller for
 				// null, so multiplayer assumes a MatchingController exists.
-				instance.onGameMessageRecieved += new MatchingController.OnGameMessageRecieved (HandleGameMessage);
+				matching.onGameMessageRecieved += new MatchingController.OnGameMessageRecieved (HandleGameMessage);
 		}
 
 		public override void UnregisterEvents (AppStateGame gameState)
 		{
 			
-				MatchingController instance = Singleton<MatchingController>.GetInstance ();
+				MatchingController matching = Singleton<MatchingController>.GetInstance ();
 				gameState.GameStarted -= new System.EventHandler<GameStartedEventArgs> (HandleGameStateGameStarted);
 				gameState.GameCompleted -= new System.EventHandler<GameCompletedEventArgs> (HandleGameStateGameCompleted);
 				gameState.RemovedFromCircle -= new System.EventHandler<RemovedFromCircleEventArgs> (HandleGameStateRemovedFromCircle);
-				if (instance != null) {
-						instance.onResultSyncFinished -= HandleResultSyncFinished;
+				if (matching != null) {
+						matching.onResultSyncFinished -= HandleResultSyncFinished;
 				}
 
 				if (!App.GameControl.IsMultiPlaying) {
@@ -190,8 +190,8 @@ public class BattleManager : AppStateGameEventReceiverBase
 				gameState.DisplayGo -= new System.EventHandler<DisplayGoEventArgs> (HandleGameStateDisplayGo);
 				gameState.ItemAppearing -= new System.EventHandler<ItemAppearingEventArgs> (HandleGameStateItemAppearing);
 				gameState.NextShooterBallSet -= HandleNextShooterBallSet;
-				if (instance != null) {
-						instance.onGameMessageRecieved -= new MatchingController.OnGameMessageRecieved (HandleGameMessage);
+				if (matching != null) {
+						matching.onGameMessageRecieved -= new MatchingController.OnGameMessageRecieved (HandleGameMessage);
 				}
 		}
 
@@ -270,7 +270,7 @@ public class BattleManager : AppStateGameEventReceiverBase
 				newMsg.score = playerScore;
 				newMsg.type = GameMessageModel.ActionType.DROP_ITEM;
 				newMsg.balls = new int[1];
-				newMsg.dropball = 5;
+				newMsg.dropball = Constants.itemBallId;
 				newMsg.hitball = e.hitBall.id;
 				newMsg.dropidx = e.hitBallIndex;
 				newMsg.droprot = e.circle.currentRotation;

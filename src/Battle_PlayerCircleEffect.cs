@@ -19,8 +19,6 @@ public class Battle_PlayerCircleEffect : State<BattleManager>
         Owner.rivalCircle._Reposition();
         if (!Owner.rivalCircle.isAnimationPlaying)
         {
-            var message = Owner.recievedMessageNode.Value;
-
             Owner.ChangeState(BattleManager.STATE.WAIT_MESSAGE);
         }
     }

@@ -48,7 +48,7 @@ public class Battle_RivalBurst : State<BattleManager>
         if (!GameController.PlayerBurstFlag)
         {
             // 勝利文字
-            var PlayerV = GameUI.GetInstance().CreateVictoryEffect();
+            GameUI.GetInstance().CreateVictoryEffect();
         }
 
         yield return new WaitForSeconds(0.3f);

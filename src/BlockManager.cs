@@ -272,7 +272,7 @@ public class BlockManager : MonoBehaviour
 			{
 				//おじゃまが来ていなければコンボ数を表示
 				ComboCountText2 comboCountText = (Instantiate(comboCountTextPrefab) as GameObject).GetComponent<ComboCountText2>();
-				// Shows chainCount - 1, so the first combo-qualifying clear counts as zero extra.
+				// Shows chainCount - 1, the chains after the first clear; a chain of 2 shows 1.
 				comboCountText.Play(true, chainCount - 1, circleScreenPosition, null);
 
 				//妨害キャラアニメ
@@ -295,17 +295,17 @@ public class BlockManager : MonoBehaviour
 			}
 
 			//コンボ演出表示
-			GameObject cStar = null;
+			GameObject comboEffect = null;
 			// Even chain counts spawn stars and odd counts spawn hearts.
 			if ((chainCount % 2) == 0)
 			{
-				cStar = Instantiate(comboEffectStarPrefab) as GameObject;
+				comboEffect = Instantiate(comboEffectStarPrefab) as GameObject;
 			}
 			else
 			{
-				cStar = Instantiate(comboEffectHeartPrefab) as GameObject;
+				comboEffect = Instantiate(comboEffectHeartPrefab) as GameObject;
 			}
-			comboParticle = cStar.GetComponent<ParticleSystem>();
+			comboParticle = comboEffect.GetComponent<ParticleSystem>();
 			// 表示位置
 			comboParticle.transform.position = circlePosition;
 
@@ -338,16 +338,16 @@ public class BlockManager : MonoBehaviour
 		}
 
 		//コンボ演出表示
-		GameObject cStar = null;
+		GameObject comboEffect = null;
 		if ((chainCount % 2) == 0)
 		{
-			cStar = Instantiate(comboEffectStarPrefab) as GameObject;
+			comboEffect = Instantiate(comboEffectStarPrefab) as GameObject;
 		}
 		else
 		{
-			cStar = Instantiate(comboEffectHeartPrefab) as GameObject;
+			comboEffect = Instantiate(comboEffectHeartPrefab) as GameObject;
 		}
-		comboParticle = cStar.GetComponent<ParticleEffectAdjust>();
+		comboParticle = comboEffect.GetComponent<ParticleEffectAdjust>();
 		if (comboParticle != null)
 		{
 			comboParticle.Init(0.5f);

@@ -127,8 +127,7 @@ public class GameUI : EX2D_GUIController
 		if (PlayerMacaroonControl != null)
 		{
 			PlayerMacaroonControl.gameObject.SetActive(true);
-			Transform parent = battleStatus.GetPlayerIconFrame();
-			PlayerMacaroonControl.transform.parent = parent;
+			PlayerMacaroonControl.transform.parent = battleStatus.GetPlayerIconFrame();
 			PlayerMacaroonControl.InitGameUI(CustomSaveData.save_field.macaroonCostume);
 		}
 		if (isMultiPlaying)
@@ -136,8 +135,7 @@ public class GameUI : EX2D_GUIController
 			if (RivalMacaroonControl != null)
 			{
 				RivalMacaroonControl.gameObject.SetActive(true);
-				Transform parent2 = battleStatus.GetRivalIconFrame();
-				RivalMacaroonControl.transform.parent = parent2;
+				RivalMacaroonControl.transform.parent = battleStatus.GetRivalIconFrame();
 				// The rival's avatar index is cast straight to a costume value, so it must be a
 				// valid COSTUME member.
 				RivalMacaroonControl.InitGameUI2((MacaroonController.COSTUME)Singleton<MatchingController>.GetInstance().Rival.avatarIndex);
@@ -439,12 +437,12 @@ public class GameUI : EX2D_GUIController
 	/// </summary>
 	public void CreateClearBonusEffect(Vector3 pos)
 	{
-		GameObject gameObject = null;
+		GameObject getScoreEffectObject = null;
 		m_ClearBonusEffect = Object.Instantiate(clearBonusEffectPrefab) as GameObject;
-		gameObject = Object.Instantiate(getScoreEffectPrefab) as GameObject;
-		if (gameObject != null)
+		getScoreEffectObject = Object.Instantiate(getScoreEffectPrefab) as GameObject;
+		if (getScoreEffectObject != null)
 		{
-			m_GetScoreEffect = gameObject.GetComponent<exSpriteFont>();
+			m_GetScoreEffect = getScoreEffectObject.GetComponent<exSpriteFont>();
 		}
 		if (m_ClearBonusEffect != null)
 		{
@@ -477,15 +475,14 @@ public class GameUI : EX2D_GUIController
 
 	/// <summary>
 	/// Pops the score text up by 20 units while scaling 0 to 1, holds 0.3 s, shrinks it back while
-	/// dropping 20 units, then releases both effects about 1.55 s after the start.
+	/// dropping 20 units, then releases both effects about 1.25 s after the start.
 	/// </summary>
 	private IEnumerator StartGetScore()
 	{
 		bool isEnd = false;
 		// Assumes CreateClearBonusEffect found the exSpriteFont; a null here ends the coroutine
 		// with an exception.
-		Vector3 pos3 = m_GetScoreEffect.transform.localPosition;
-		Vector3 basePos = pos3;
+		Vector3 basePos = m_GetScoreEffect.transform.localPosition;
 		yield return new WaitForSeconds(0.2f);
 		m_GetScoreEffect.gameObject.SetActive(true);
 		iTween.ValueTo(m_GetScoreEffect.gameObject, iTween.Hash(new object[12]

@@ -44,7 +44,7 @@ public class ReadyGoPopup : Singleton<ReadyGoPopup>
 
         // The prefab instances are never destroyed here, so the prefabs themselves must remove
         // their own objects when done.
-        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(Constants.timeBeforeReadyGo);
         obj = Instantiate(readySwfPrefab) as GameObject;
         if(obj != null)
 		{

@@ -31,7 +31,7 @@ public class RivalComboCountSpawner : MonoBehaviour
     private void HandleRemovedFromCircle (int n, Ball[] balls, Vector3 center, Vector3[] positions, int chainCount, bool removeByItem)
     {
         // 3色以上消さない場合はコンボはなしで表示しない
-        if(chainCount < 2)
+        if(chainCount < Constants.minChainCountToShowCombo)
         {
             return;
         }

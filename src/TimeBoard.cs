@@ -20,10 +20,8 @@ public class TimeBoard : MonoBehaviour
 			time = 999.9f;
 		}
 		// Invariant culture guarantees a '.' separator for the split.
-		string[] array = time.ToString("##0.0", CultureInfo.InvariantCulture).Split('.');
-		string text = array[0];
-		string text2 = array[1];
-		intLabel.text = text;
-		minLabel.text = text2;
+		string[] parts = time.ToString("##0.0", CultureInfo.InvariantCulture).Split('.');
+		intLabel.text = parts[0];
+		minLabel.text = parts[1];
 	}
 }
