@@ -186,7 +186,7 @@ public static class Common
     /// <summary>
     /// 左右の向きを出す
     /// </summary>
-    public static Vector3 GetWorldFoward(Vector3 upper, Vector3 center, Vector3 v1)
+    public static Vector3 GetWorldForward(Vector3 upper, Vector3 center, Vector3 v1)
     {
         Vector3 fowCenter = Vector3.zero;
         fowCenter = center;
@@ -261,7 +261,7 @@ public static class Common
 	{
         // Weighted pick: larger weights are chosen more often. length -1 means the whole array;
         // length 0 returns -1.
-        int cirten = 1;
+        int sum = 1;
 
 		if( length == -1 )
         {
@@ -270,20 +270,20 @@ public static class Common
 
 		for( int i = 0; i < length; ++i )
         {
-			cirten += data[i];
+			sum += data[i];
         }
 
-		// The float Range includes both ends, so dm runs from 0 up to cirten inclusive.
-		int dm = (int)(UnityEngine.Random.Range( 0.0f, 1.0f ) * cirten);
-		cirten = 0;
+		// The float Range includes both ends, so dm runs from 0 up to sum inclusive.
+		int dm = (int)(UnityEngine.Random.Range( 0.0f, 1.0f ) * sum);
+		sum = 0;
 
 		int ret = -1;
 		for( int i = 0; i < length; ++i )
 		{
-			cirten += data[i];
+			sum += data[i];
 			// First positive weight whose running sum reaches dm wins, with the last index as
-			// fallback. Weights {1,0,3}: cirten 5; dm 0-1 picks 0, dm 2-5 pick 2.
-			if(( cirten >= dm && data[i] > 0 ) || i >= length-1 )
+			// fallback. Weights {1,0,3}: sum 5; dm 0-1 picks 0, dm 2-5 pick 2.
+			if(( sum >= dm && data[i] > 0 ) || i >= length-1 )
 			{
 				ret = i;
 				break;
@@ -424,7 +424,7 @@ public static class Common
         {
             // The press frame reports Began because this is tested before GetMouseButton, which is
             // also true in that frame.
-            touchpos = (Vector3)Input.mousePosition;
+            touchpos = Input.mousePosition;
             phase = TouchPhase.Began;
         }
         else if( Input.GetMouseButtonUp(0) )

@@ -1,5 +1,5 @@
 /// <summary>
-/// Derives from BaseModel, not BodyModel, unlike the other request bodies.
+/// Derives from BaseModel, not BodyModel, as RequestGameStatus and UpdateGameStatus also do.
 /// </summary>
 public class LoginModel : BaseModel
 {

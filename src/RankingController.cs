@@ -69,8 +69,8 @@ public class RankingController : MonoBehaviour
 		form.AddField("os", os);
 		form.AddField("app_id", appId);
 		form.AddField("ranking_id", rankingId);
-		form.AddField("ranking_type", (int)rankingType);
-		form.AddField("score_condition", (int)condition);
+		form.AddField("ranking_type", rankingType);
+		form.AddField("score_condition", condition);
 		form.AddField("score", score);
 		form.AddField("user_name", userName);
 		form.AddField("data", data);
@@ -86,10 +86,8 @@ public class RankingController : MonoBehaviour
 		{
 			if (m_SendResponse.GetField("status").b)
 			{
-				string userName2 = SaveData.SystemSaveData.UserName;
-
 				// The name the server returns is stored only while no local name is set.
-				if (userName2 == string.Empty)
+				if (SaveData.SystemSaveData.UserName == string.Empty)
 				{
 					SaveData.SystemSaveData.UserName = m_SendResponse.GetField("userName").str;
 					SaveData.Save();
@@ -138,7 +136,7 @@ public class RankingController : MonoBehaviour
 		form.AddField("os", os);
 		form.AddField("app_id", appId);
 		form.AddField("ranking_id", rankingId);
-		form.AddField("ranking_type", (int)rankingType); // 種別
+		form.AddField("ranking_type", rankingType); // 種別
 
 		// 何の期間の順位か 全期間:0、日間:1、週間:2
 		form.AddField("ranking_term", (int)RANKING_TERM.TOTAL); // 総合ランキング
@@ -212,8 +210,8 @@ public class RankingController : MonoBehaviour
 							break;
 						}
 
-						// score and track_record are parsed back from strings here; a missing
-						// "data" field leaves track_record null and int.Parse throws.
+						// score and track_record are parsed back from strings here; a "data"
+						// field that is not a string leaves track_record null and int.Parse throws.
 						if (int.Parse(top_100_list[rankIndex].track_record) < int.Parse(top_100_list[compIndex].track_record))
 						{
 							// 入れ替え
@@ -316,7 +314,7 @@ public class RankingController : MonoBehaviour
 				form.AddField("os", os);
 				form.AddField("app_id", appId);
 				form.AddField("ranking_id", rankingId);
-				form.AddField("ranking_type", (int)rankingType); // 種別
+				form.AddField("ranking_type", rankingType); // 種別
 
 				// 何の期間の順位か 全期間:0、日間:1、週間:2
 				form.AddField("ranking_term", (int)RANKING_TERM.WEEKLY); // 週間ランキング
@@ -478,9 +476,9 @@ public class RankingController : MonoBehaviour
 		// The os field is always "android".
 		os = "android";
 
-		GameControllerBase.RankingModeInfo temp = App.GameControl.RankingMode[rankingID];
+		GameControllerBase.RankingModeInfo info = App.GameControl.RankingMode[rankingID];
 
-		StartCoroutine(sendScore(url, userKey, os, temp.APP_ID, rankingID, (int)temp.Type, score, (int)temp.Condition, userName, data));
+		StartCoroutine(sendScore(url, userKey, os, info.APP_ID, rankingID, (int)info.Type, score, (int)info.Condition, userName, data));
 	}
 
 	public void getData( string userKey,  RANKING_TYPE type, ORDER_TYPE order, int limit, int rankingID)
@@ -495,11 +493,10 @@ public class RankingController : MonoBehaviour
 	public void sendDataAndUserCreate(string userName, int rankingID, int score)
 	{
 		string userKey = m_EncryptedUniqueId;
-		string userName2 = userName;
 		// The total burst count goes in the data field, which the ranking reads back as
 		// track_record for tie order.
 		string track_record_data = CustomSaveData.save_field.totalBurstCount.ToString();
-		sendData2(userKey, rankingID, score, userName2, track_record_data);
+		sendData2(userKey, rankingID, score, userName, track_record_data);
 	}
 
 	public void sendData(int rankingID, int score)

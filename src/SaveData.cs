@@ -198,9 +198,7 @@ public static class SaveData
 			return null;
 		}
 
-		T saveData = SerializeHelper.Deserialize<T>(keyName);
-
-		return saveData;
+		return SerializeHelper.Deserialize<T>(keyName);
 	}
 	#endregion
 }

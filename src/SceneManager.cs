@@ -19,11 +19,11 @@ public class SceneManager : Singleton<SceneManager>
 		}
 		m_Semaphore = true;
 
-		var temp = Application.loadedLevelName;
+		var loadedScene = Application.loadedLevelName;
 		foreach (string scene in m_MergeScene)
 		{
 			// The scene already running is skipped so it is not loaded twice.
-			if (scene == temp) { continue; }
+			if (scene == loadedScene) { continue; }
 			
 			Application.LoadLevelAdditive(scene);
 		}
