@@ -12,11 +12,11 @@ public class UIFortuneTelling : UIController {
     public override void Open()
     {
         base.Open();
-        var hWnd = Root.manualHeight / 2f;
+        var halfHeight = Root.manualHeight / 2f;
         var wRatio = (float)Screen.width / (float)Screen.height;
         // Pins the title button 24 units in from the left edge, taken as 800 times the aspect
         // ratio wide. Example: at 16:9, -800 * 1.78 / 2 + 24 is about -687.
-        m_ToTitleButton.transform.localPosition = new Vector3(-800f * wRatio / 2f + 24f , hWnd , m_ToTitleButton.transform.localPosition.z);
+        m_ToTitleButton.transform.localPosition = new Vector3(-800f * wRatio / 2f + 24f , halfHeight , m_ToTitleButton.transform.localPosition.z);
         App.UI.EnableAds(false);
     }
     

@@ -50,7 +50,7 @@ public class UIItemSelect : UIController
         OnButtonPush(() =>
         {
             iTween.ScaleTo(m_ScaleObject,iTween.Hash(
-                "x", 0.01f,"y", 0.01f,"time",0.3f,
+                "x", SHRUNK_SCALE,"y", SHRUNK_SCALE,"time",0.3f,
                 "islocal", true,"oncomplete","Close", "oncompletetarget", gameObject));
         });
     }

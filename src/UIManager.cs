@@ -75,15 +75,15 @@ public class UIManager : MonoBehaviour
 		if (App.GameControl.LandscapeMode) {
 			display_mode = "landscape";
 		}
-		// Starts the interstitial query before the orientation check, so InterstitialStateComp is
-		// set even on the instance that deactivates itself below.
+		// Starts the interstitial query before the orientation check; on the instance that deactivates
+		// itself below, the query stops with it unless it already finished offline.
 		StartCoroutine(getInterstitial(Property.ApiUrl + "ads/intchk?app=" + Property.BundleIdentifier + "&window=" + display_mode + "&market=" + GameControllerBase.MarketName()));
 		
-		string diplay_mode = " Portrait";
-		if (App.GameControl.LandscapeMode) { diplay_mode = " Landscape"; }
+		string orientation_suffix = " Portrait";
+		if (App.GameControl.LandscapeMode) { orientation_suffix = " Landscape"; }
 		// One UIManager exists per orientation; the object whose name lacks " Portrait" or "
 		// Landscape" for the current mode switches itself off and stops here.
-		if (!name.Contains (diplay_mode)) {
+		if (!name.Contains (orientation_suffix)) {
 			NGUITools.SetActive (gameObject, false);
 			yield break;
 		}
@@ -114,24 +114,24 @@ public class UIManager : MonoBehaviour
 		m_CommonMessageData = LoadMessageData ("Message/Common");
 		m_GameMessageData = LoadMessageData ("Message/Game");
 		
-        m_MenuUI = GetUIController<UIMenu>("Anchor Center/Panel Title" + diplay_mode);
-		m_ItemSelectUI = GetUIController<UIItemSelect>("Anchor Center/Panel Item Select" + diplay_mode);
-		m_RankingUI = GetUIController<UIRanking>("Anchor Center/Panel Ranking" + diplay_mode);
-		m_ChangeCostumeUI = GetUIController<UIChangeCostume>("Anchor Center/Panel Change Costume" + diplay_mode);
+        m_MenuUI = GetUIController<UIMenu>("Anchor Center/Panel Title" + orientation_suffix);
+		m_ItemSelectUI = GetUIController<UIItemSelect>("Anchor Center/Panel Item Select" + orientation_suffix);
+		m_RankingUI = GetUIController<UIRanking>("Anchor Center/Panel Ranking" + orientation_suffix);
+		m_ChangeCostumeUI = GetUIController<UIChangeCostume>("Anchor Center/Panel Change Costume" + orientation_suffix);
 		m_HowToUI = GetUIController<UIHowTo>("Anchor Center/Panel HowTo");
-		m_PauseMenu = GetUIController<UIPauseMenu>("Anchor Center/Panel Pause Menu" + diplay_mode);
+		m_PauseMenu = GetUIController<UIPauseMenu>("Anchor Center/Panel Pause Menu" + orientation_suffix);
 		m_GameOver = GetUIController<UIGameOver>("Anchor Center/Panel GameOver");
-		m_RegisterRanking = GetUIController<UIRegisterRanking>("Anchor Center/Panel Register Ranking" + diplay_mode);
-		m_FortuneTelling = GetUIController<UIFortuneTelling>("Anchor Center/Panel FortuneTelling" + diplay_mode);
+		m_RegisterRanking = GetUIController<UIRegisterRanking>("Anchor Center/Panel Register Ranking" + orientation_suffix);
+		m_FortuneTelling = GetUIController<UIFortuneTelling>("Anchor Center/Panel FortuneTelling" + orientation_suffix);
 		m_RecommendApp = GetUIController<UIRecommendApp>("Anchor Center/Panel RecommendApp");
 		m_GooglePlus = GetUIController<UIGooglePlus>("Anchor Center/Panel GooglePlus");
 		m_SNSMenu = GetUIController<UISNS>("Anchor Center/Panel SNS");
 		m_PrivacyPolicy = GetUIController<UIPrivacyPolicy>("Anchor Center/Panel PrivacyPolicy");
-		m_ModeSelectUI = GetUIController<UIModeSelect>("Anchor Center/Panel Mode Select" + diplay_mode);
-		m_MatchingUI = GetUIController<UIMatching>("Anchor Center/Panel Matching" + diplay_mode);
-		m_MultiStartUI = GetUIController<UIMultiStart>("Anchor Center/Panel Multi Start" + diplay_mode);
+		m_ModeSelectUI = GetUIController<UIModeSelect>("Anchor Center/Panel Mode Select" + orientation_suffix);
+		m_MatchingUI = GetUIController<UIMatching>("Anchor Center/Panel Matching" + orientation_suffix);
+		m_MultiStartUI = GetUIController<UIMultiStart>("Anchor Center/Panel Multi Start" + orientation_suffix);
         m_Dialog = GetUIController<UIDialog>("Anchor Center/Panel Dialog");
-		m_ResultClear = GetUIController<UIResultClear>("Anchor Center/ResultClear" + diplay_mode);
+		m_ResultClear = GetUIController<UIResultClear>("Anchor Center/ResultClear" + orientation_suffix);
 		m_ResultWin = GetUIController<UIResultLose>("Anchor Center/ResultWin");
 		m_ResultLose = GetUIController<UIResultLose>("Anchor Center/ResultLose");
 		m_ResultDraw = GetUIController<UIResultLose>("Anchor Center/ResultDraw");
@@ -240,9 +240,9 @@ public class UIManager : MonoBehaviour
 
 	public void PostLine(string message, Action action = null)
 	{
-		string schemeUrl = "jp.naver.line.android";
+		string packageName = "jp.naver.line.android";
 		// Does nothing when the LINE package is not installed.
-		if (Native.checkInstallPackage(schemeUrl)) {
+		if (Native.checkInstallPackage(packageName)) {
 			string url = "line://msg/text/{0}";
 			string post_url = String.Format(url, Uri.EscapeDataString(message));
 			Native.OpenURL(post_url);
@@ -264,7 +264,7 @@ public class UIManager : MonoBehaviour
 		return m_CommonMessageData.GetString((int)id);
 	}
 
-	public string GetCommonMessage(string gameMessageKey)
+	public string GetCommonMessage(string commonMessageKey)
 	{
 		if (m_CommonMessageData == null)
 		{
@@ -272,7 +272,7 @@ public class UIManager : MonoBehaviour
 		}
 		
 		// Enum.Parse throws if the key is not a Common_msg name.
-		int key = (int)Enum.Parse(typeof(Message.Common_msg), gameMessageKey);
+		int key = (int)Enum.Parse(typeof(Message.Common_msg), commonMessageKey);
 		return m_CommonMessageData.GetString(key);
 	}
 	
@@ -385,7 +385,6 @@ public class UIManager : MonoBehaviour
     /// starts from above.
     /// </summary>
     private IEnumerator EndChocoFade(System.Action callback) {
-        float height = -600f;
         float time = 0.5f;
         Vector3 pos1 = new Vector3(0, -600, -110);
         Vector3 pos2 = new Vector3(0, -600, -110);
@@ -416,8 +415,8 @@ public class UIManager : MonoBehaviour
 			return;
 		}
 		
-		var filled_alpha = m_FadeUI.GetComponent<AnimatedAlpha>();
-		if (filled_alpha == null)
+		var animated_alpha = m_FadeUI.GetComponent<AnimatedAlpha>();
+		if (animated_alpha == null)
 		{
 			return;
 		}
@@ -429,7 +428,7 @@ public class UIManager : MonoBehaviour
 			bc.enabled = (alpha >= float.Epsilon);
 		}
 
-		filled_alpha.alpha = alpha;
+		animated_alpha.alpha = alpha;
 	}
 
 	public void EnableAds(bool enable)

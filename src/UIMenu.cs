@@ -71,8 +71,7 @@ public class UIMenu : UIController
         Transform tr = this.transform.FindChild("Line");
         if (tr != null)
         {
-            bool ret = Native.checkInstallPackage("jp.naver.line.android");
-            NGUITools.SetActive(tr.gameObject, ret);
+            NGUITools.SetActive(tr.gameObject, Native.checkInstallPackage("jp.naver.line.android"));
         }
     }
     

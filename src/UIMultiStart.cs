@@ -21,8 +21,8 @@ public class UIMultiStart : UIController
     [SerializeField] UILabel[] m_BurstLabel;
     [SerializeField] UILabel[] m_WinLabel;
 
-    private int m_PlayerWin = 0;
-    private int m_RivalWin = 0;
+    private int m_PlayerConsecutiveCount = 0;
+    private int m_RivalConsecutiveCount = 0;
     
     #endregion
 
@@ -43,7 +43,7 @@ public class UIMultiStart : UIController
         
         // The streak counts come from SetPlayersStatus, so it must run before Open. They are
         // zeroed after use, so an Open without new status hides both badges.
-        if (m_PlayerWin > 1)
+        if (m_PlayerConsecutiveCount > 1)
         {
             NGUITools.SetActive(m_Conti[0], true);
         }
@@ -51,9 +51,9 @@ public class UIMultiStart : UIController
         {
             NGUITools.SetActive(m_Conti[0], false);
         }
-        m_PlayerWin = 0;
+        m_PlayerConsecutiveCount = 0;
         
-        if (m_RivalWin > 1)
+        if (m_RivalConsecutiveCount > 1)
         {
             NGUITools.SetActive(m_Conti[1], true);
         }
@@ -61,7 +61,7 @@ public class UIMultiStart : UIController
         {
             NGUITools.SetActive(m_Conti[1], false);
         }
-        m_RivalWin = 0;
+        m_RivalConsecutiveCount = 0;
         
         // Costumes are read from the static fields set in SetPlayersStatus.
         m_RivalMacaron.SetCostume(GameController.RivalCostume);
@@ -131,7 +131,7 @@ public class UIMultiStart : UIController
     public void SetPlayersStatus(PlayerModel player, PlayerModel rival)
     {
         // PLAYERのセット
-        m_PlayerWin = player.conwin;
+        m_PlayerConsecutiveCount = player.conwin;
         
         m_UserNames[0].text = player.player.name;
         m_RankNames[0].text = GameController.Instance.GetClassList(player.win);
@@ -145,7 +145,7 @@ public class UIMultiStart : UIController
         GameController.PlayerCostume = (MacaroonController.COSTUME)player.avatarIndex;
         
         //ライバルのセット
-        m_RivalWin = rival.conwin;
+        m_RivalConsecutiveCount = rival.conwin;
         m_UserNames[1].text = rival.player.name;
         m_RankNames[1].text = GameController.Instance.GetClassList(rival.win);
         m_RateNames[1].text = App.GetRateString(rival.score);
