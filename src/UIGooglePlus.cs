@@ -16,7 +16,7 @@ public class UIGooglePlus : UIController
     [SerializeField]
     private GameObject	m_DisconnectButton;
 	
-    private bool m_ResultMdoe;
+    private bool m_ResultMode;
     private bool m_Connected;
 	public override void Open()
 	{
@@ -64,7 +64,7 @@ public class UIGooglePlus : UIController
         
         Native.SNSTrackPageView("/google");
 		
-        if (m_ResultMdoe)
+        if (m_ResultMode)
         {
             // In result mode the message is built from the result data; otherwise a general
             // message is built. Both are expected to set GooglePlusMessage before it is posted
@@ -101,7 +101,7 @@ public class UIGooglePlus : UIController
         NGUITools.SetActive(m_SignInButton, false);
                 
         NGUITools.SetActive(m_ShareButton, m_Connected);
-        if (!m_ResultMdoe)// 結果画面からだったらこのボタンは不要
+        if (!m_ResultMode)// 結果画面からだったらこのボタンは不要
         {	
             NGUITools.SetActive(m_SignOutButton, m_Connected);
             NGUITools.SetActive(m_DisconnectButton, m_Connected);
@@ -121,6 +121,6 @@ public class UIGooglePlus : UIController
     
     public bool ResultMode
     {
-        set{m_ResultMdoe = value;}
+        set{m_ResultMode = value;}
     }
 }

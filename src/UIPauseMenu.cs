@@ -160,8 +160,8 @@ public class UIPauseMenu : UIRetryMenuBase
 			
 			// フィールドに閉じることを通知
 			App.GameControl.SendMessage("OnRequestClosePauseMenu");
-			// The lock is cleared only after the game controller has been told, so the menu can be
-			// used again when it reopens.
+			// OnButtonPush sets the lock again when this returns; OnEnable clears it when the menu
+			// reopens.
 			ButtonLock = false;
 		});
 	}

@@ -127,17 +127,16 @@ public class UIRanking : UIController
 				if(child != null){
 					// "D2" zero-pads the index, giving Item_00 to Item_99 for the 100 rows.
 					child.name = "Item_" + i.ToString("D2");
-					UIRankingPanel rankPanel = child.GetComponent<UIRankingPanel>();
-					m_RankingPanelList[i] = rankPanel;
+					m_RankingPanelList[i] = child.GetComponent<UIRankingPanel>();
 				}
 			}
 			
 			// ドラッグパネルの初期位置記憶
 			{
-				Transform proTarget = transform.FindChild("DraggablePanel");
-				if (proTarget != null)
+				Transform draggablePanelTransform = transform.FindChild("DraggablePanel");
+				if (draggablePanelTransform != null)
 				{
-					m_DraggablePanel = proTarget.gameObject.GetComponent<UIDraggablePanel>();
+					m_DraggablePanel = draggablePanelTransform.gameObject.GetComponent<UIDraggablePanel>();
 					if (m_DraggablePanel != null)
 					{
 						// Stored so ResetRankingDisp can scroll back to the top whenever the tab
@@ -229,7 +228,7 @@ public class UIRanking : UIController
 			// A rank is shown only from 1 to 9999 (100 * 100 is 10000). Zero, negative or larger
 			// ranks show the out-of-rank text.
 			if (my_rank_data.rank > 0 &&
-			    (int)RANKING_LIST_NUM * 100 > my_rank_data.rank)
+			    RANKING_LIST_NUM * 100 > my_rank_data.rank)
 			{
 				m_MyRankLabel.text = App.UI.GetCommonMessage(Message.Common_msg.RANK) + " " + my_color + my_rank_data.rank + App.UI.GetCommonMessage(Message.Common_msg.RANKING_RANK) + "[-]";
 			}

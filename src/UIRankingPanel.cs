@@ -30,7 +30,7 @@ public class UIRankingPanel : MonoBehaviour
 	private UnityEngine.Color m_MyScoreColor = UnityEngine.Color.white;
 	
 	private Vector3 nameLocalPos;
-	private Vector3 winLabelLocaPos;
+	private Vector3 scoreLabelLocalPos;
 	
 	private UIDragPanelContents m_DragPanelContents;
 	
@@ -41,7 +41,7 @@ public class UIRankingPanel : MonoBehaviour
 		// The base positions are recorded once, so the CONTI offsets start from them on every call
 		// instead of adding up.
 		nameLocalPos = m_NameLabel.transform.localPosition;
-		winLabelLocaPos = m_ScoreLabel.transform.localPosition;
+		scoreLabelLocalPos = m_ScoreLabel.transform.localPosition;
 	}
 	
 	public void SetRankScore(int rank, string name, string score ,int track_record = 0, bool mine = false, UIRanking.KIND kind = UIRanking.KIND.WIN)
@@ -49,7 +49,7 @@ public class UIRankingPanel : MonoBehaviour
 		// Hides every rank sprite and label first, so exactly one is shown below.
 		NGUITools.SetActiveChildren(m_RankParentObject, false);
 		
-		int index = 0;
+		int channel = 0;
 		string color_r, color_g, color_b, my_color;
 		// Ranks 1 to 3 get medal sprites. Any other value, including 0, gets a numeric label.
 		switch (rank)
@@ -67,12 +67,12 @@ public class UIRankingPanel : MonoBehaviour
 		{
 			// Converts each channel to two hex digits. For example, 0.5 * 255 gives 127, which is
 			// "7F".
-			index = (int)(m_MyScoreColor.r * 255);
-			color_r = index.ToString("X2");
-			index = (int)(m_MyScoreColor.g * 255);
-			color_g = index.ToString("X2"); ;
-			index = (int)(m_MyScoreColor.b * 255);
-			color_b = index.ToString("X2");
+			channel = (int)(m_MyScoreColor.r * 255);
+			color_r = channel.ToString("X2");
+			channel = (int)(m_MyScoreColor.g * 255);
+			color_g = channel.ToString("X2"); ;
+			channel = (int)(m_MyScoreColor.b * 255);
+			color_b = channel.ToString("X2");
 			my_color = "[" + color_r + color_g + color_b + "]";
 			m_NameLabel.text = my_color + name + "[-]";
 			if(kind == UIRanking.KIND.CONTI)
@@ -116,15 +116,15 @@ public class UIRankingPanel : MonoBehaviour
 				nameLocalPos.y + 10,
 				nameLocalPos.z);
 			m_ScoreLabel.transform.localPosition = new Vector3(
-				winLabelLocaPos.x - 4,
-				winLabelLocaPos.y - 16,
-				winLabelLocaPos.z);
+				scoreLabelLocalPos.x - 4,
+				scoreLabelLocalPos.y - 16,
+				scoreLabelLocalPos.z);
 		}
 		else
 		{
 			m_MetaDataLabel.gameObject.SetActive(true);
 			m_NameLabel.transform.localPosition = nameLocalPos;
-			m_ScoreLabel.transform.localPosition = winLabelLocaPos;
+			m_ScoreLabel.transform.localPosition = scoreLabelLocalPos;
 			m_MetaDataLabel.text = track_record + App.UI.GetCommonMessage(Message.Common_msg.RANKING_META);
 		}
 	}

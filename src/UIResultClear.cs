@@ -115,7 +115,7 @@ public class UIResultClear : UIController
 		// moves it below.
 		Init();
 
-		// The costume check and the win/lose/draw effect wait until the 1.0 second fade has
+		// The costume check and the win/lose/draw effect wait until the choco fade has
 		// finished, so the unlock dialog and effect appear after the screen is visible.
 		App.UI.FadeChocoIn(() => {
 
@@ -322,11 +322,9 @@ public class UIResultClear : UIController
 	//初期化
 	private void Init()
 	{
-		Transform obj = transform;
-
 		Transform tf = null;
-		tf = obj.FindChild("Button SNS");
-		if ( tf != null && tf != null )
+		tf = transform.FindChild("Button SNS");
+		if ( tf != null )
 		{
 			m_snsButton = tf.gameObject;
 		}

@@ -45,8 +45,7 @@ public class UIRetryMenuBase : UIController
     /// </summary>
     protected void AttachEventToButtonMessage(string button_name, string event_func_name)
     {
-        Transform parent_tf   = transform;
-        Transform button_tf   = parent_tf.FindChild(button_name);
+        Transform button_tf   = transform.FindChild(button_name);
 
         if( button_tf == null )
         {
