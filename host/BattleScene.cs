@@ -2,7 +2,7 @@
 // ring, the stock path, frames and spawn points, the HUD widgets, the bear, BattleManager and the sound player), and
 // the prefabs the battle loads or instantiates (balls, BlockManager, effects). GameUI hides itself on Awake and the
 // game state shows it, so the battle's own objects wake with the first game.
-// The ring's cameras map one world unit to one pixel with the screen's centre at the origin; GameUI's own objects sit
+// The ring's cameras map one world unit to one pixel with the ring's centre, the origin, at RingScreenCenter; GameUI's own objects sit
 // in the main camera's space at the same screen points.
 using System;
 using System.Collections.Generic;

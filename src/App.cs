@@ -58,8 +58,7 @@ public static class App
 
 	public static WebViewObject CreateWebView(string url, Action<string> onMessage, bool visible)
 	{
-		GameObject obj = new GameObject("WebViewObject");
-		WebViewObject webView = obj.AddComponent<WebViewObject>();
+		WebViewObject webView = new GameObject("WebViewObject").AddComponent<WebViewObject>();
 		webView.Init(onMessage);
 		webView.LoadURL(url);
 		webView.SetVisibility(visible);

@@ -101,8 +101,7 @@ public class WebSocketManager : MonoBehaviour
 		m_OnClose = onClose;
 		Link link = new Link();
 		m_Link = link;
-		string url = Property.ApiUrl;
-		Uri uri = new Uri("ws" + url.Substring("http".Length) + "pvp");
+		Uri uri = new Uri("ws" + Property.ApiUrl.Substring("http".Length) + "pvp");
 		Task.Run(() => Run(link, uri));
 	}
 

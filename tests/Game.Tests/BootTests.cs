@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Http;
 using UnityEngine;
 using Xunit;
 
-// The jobs of the boot, title and mode select, played through the host's scene as a player would.
+// The boot, title and mode select, played through the host's scene as a player would.
 public class BootTests
 {
 	[Fact]

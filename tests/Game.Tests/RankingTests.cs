@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Http;
 using UnityEngine;
 using Xunit;
 
-// The ranking jobs, played through the host's scene with the server stand-in; versus results come from real
+// The ranking, played through the host's scene with the server stand-in; versus results come from real
 // matches against a raw rival.
 public class RankingTests
 {

@@ -26,8 +26,8 @@ sealed class RawRival : IDisposable
 		string api = Environment.GetEnvironmentVariable("GAME_API_URL").TrimEnd('/');
 		m_Socket.ConnectAsync(new Uri("ws" + api.Substring(4) + "/pvp"), CancellationToken.None).Wait();
 		Task.Run(Receive);
-		Ask(1, new JsonObject { ["n"] = name });
-		m_Room = (string)Ask(2, new JsonObject { ["g"] = geoHash })["b"]["r"]["roomid"];
+		Ask(WebSocketManager.CMD_LOGIN, new JsonObject { ["n"] = name });
+		m_Room = (string)Ask(WebSocketManager.CMD_JOIN, new JsonObject { ["g"] = geoHash })["b"]["r"]["roomid"];
 		Post(1, 0, false, wins);
 	}
 
@@ -37,14 +37,14 @@ sealed class RawRival : IDisposable
 	public void Post(int seq, int score, bool burst, int wins = 0)
 	{
 		JsonObject status = new JsonObject { ["name"] = m_Name, ["score"] = score, ["rate"] = 1500 + 3 * wins, ["win"] = wins, ["conwin"] = wins, ["burst"] = 0, ["avatarIndex"] = 0, ["burstFlag"] = burst };
-		Send(5, new JsonObject { ["seq"] = seq, ["roomid"] = m_Room, ["status"] = status });
+		Send(WebSocketManager.CMD_UPDATE_STATUS, new JsonObject { ["seq"] = seq, ["roomid"] = m_Room, ["status"] = status });
 	}
 
 	// A move as BattleManager fills it: type 0 DROP, 1 DROP_ITEM, 2 RESET, 3 BURST.
 	public void Move(int seq, int type, int score, int[] balls, int dropIndex = 0, int dropBall = 0, int block = 0, int hitBall = 0)
 	{
 		JsonObject msg = new JsonObject { ["txt"] = "", ["time"] = 1, ["seq"] = seq, ["score"] = score, ["dropidx"] = dropIndex, ["dropball"] = dropBall, ["hitball"] = hitBall, ["droprot"] = 0, ["balls"] = new JsonArray(balls.Select(b => (JsonNode)b).ToArray()), ["rot"] = 0, ["block"] = block, ["type"] = type, ["burst"] = false };
-		Send(4, new JsonObject { ["roomid"] = m_Room, ["msg"] = msg });
+		Send(WebSocketManager.CMD_SEND_DATA, new JsonObject { ["roomid"] = m_Room, ["msg"] = msg });
 	}
 
 	JsonObject Ask(int cmd, JsonObject body)
@@ -82,11 +82,11 @@ sealed class RawRival : IDisposable
 			}
 			JsonObject message = JsonNode.Parse(Encoding.UTF8.GetString(buffer, 0, result.Count)).AsObject();
 			int cmd = (int)message["h"]["cmd"];
-			if (cmd == 4)
+			if (cmd == WebSocketManager.CMD_SEND_DATA)
 			{
 				m_Moves.Enqueue(message["b"]["msg"].AsObject());
 			}
-			else if (cmd == 7)
+			else if (cmd == WebSocketManager.CMD_LEAVE)
 			{
 				Left = true;
 			}
