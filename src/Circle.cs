@@ -972,51 +972,51 @@ public class Circle : MonoBehaviour
             return;
         }
 
-        Ball tmpNode1;
-        Ball tmpNode2;
-        Ball tmpNode3;
-        Ball tmpNode4;
+        Ball tmpBall1;
+        Ball tmpBall2;
+        Ball tmpBall3;
+        Ball tmpBall4;
 
         // Which side of the ring the hit ball is on decides whether the shot lands after or before
-        // it. tmpNode1 and tmpNode3 are the two balls around the landing point in either case.
+        // it. tmpBall1 and tmpBall3 are the two balls around the landing point in either case.
         if (target.transform.position.x > 0)
         {
-            tmpNode1 = willHitNode.Value;
-            tmpNode2 = GetNextBallNode(willHitNode).Value;
-            tmpNode3 = GetPreviousBallNode(willHitNode).Value;
-            tmpNode4 = GetPreviousBallNode(GetPreviousBallNode(willHitNode)).Value;
+            tmpBall1 = willHitNode.Value;
+            tmpBall2 = GetNextBallNode(willHitNode).Value;
+            tmpBall3 = GetPreviousBallNode(willHitNode).Value;
+            tmpBall4 = GetPreviousBallNode(GetPreviousBallNode(willHitNode)).Value;
         }
         else
         {
-            tmpNode1 = GetNextBallNode(willHitNode).Value;
-            tmpNode2 = GetNextBallNode(GetNextBallNode(willHitNode)).Value;
-            tmpNode3 = willHitNode.Value;
-            tmpNode4 = GetPreviousBallNode(willHitNode).Value;
+            tmpBall1 = GetNextBallNode(willHitNode).Value;
+            tmpBall2 = GetNextBallNode(GetNextBallNode(willHitNode)).Value;
+            tmpBall3 = willHitNode.Value;
+            tmpBall4 = GetPreviousBallNode(willHitNode).Value;
         }
 
         LinkedListNode<Ball> prevNode = null;
         bool find = false;
 
         // Id 7 always blinks both landing neighbours.
-        if (willShoot.id == tmpNode3.id && willShoot.id == tmpNode1.id || willShoot.id == Constants.blastBallId)
+        if (willShoot.id == tmpBall3.id && willShoot.id == tmpBall1.id || willShoot.id == Constants.blastBallId)
         {
-            tmpNode3.removeBlink = true;
-            tmpNode1.removeBlink = true;
-            prevNode = GetNextBallNode(balls.Find(tmpNode1));
+            tmpBall3.removeBlink = true;
+            tmpBall1.removeBlink = true;
+            prevNode = GetNextBallNode(balls.Find(tmpBall1));
             find = true;
         }
-        else if (willShoot.id == tmpNode3.id && willShoot.id == tmpNode4.id)
+        else if (willShoot.id == tmpBall3.id && willShoot.id == tmpBall4.id)
         {
-            tmpNode3.removeBlink = true;
-            tmpNode4.removeBlink = true;
-            prevNode = GetNextBallNode(balls.Find(tmpNode3));
+            tmpBall3.removeBlink = true;
+            tmpBall4.removeBlink = true;
+            prevNode = GetNextBallNode(balls.Find(tmpBall3));
             find = true;
         }
-        else if (willShoot.id == tmpNode1.id && willShoot.id == tmpNode2.id)
+        else if (willShoot.id == tmpBall1.id && willShoot.id == tmpBall2.id)
         {
-            tmpNode1.removeBlink = true;
-            tmpNode2.removeBlink = true;
-            prevNode = GetNextBallNode(balls.Find(tmpNode2));
+            tmpBall1.removeBlink = true;
+            tmpBall2.removeBlink = true;
+            prevNode = GetNextBallNode(balls.Find(tmpBall2));
             find = true;
         }
 
