@@ -4,6 +4,9 @@ public class UIController : MonoBehaviour
 {
     bool m_ButtonLock = false;
 
+    // Set when a button sends the player out to the browser; the lock it took is released on return.
+    protected bool m_InBrowser = false;
+
     public virtual void Open()
     {
         NGUITools.SetActive(gameObject, true);
@@ -27,6 +30,15 @@ public class UIController : MonoBehaviour
     {
         m_ButtonLock = false;
         OnExit();
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        if (!pause && m_InBrowser)
+        {
+            m_InBrowser = false;
+            m_ButtonLock = false;
+        }
     }
 
     protected void OnButtonPush(System.Action action)

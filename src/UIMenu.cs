@@ -22,7 +22,6 @@ public class UIMenu : UIController
     WebViewObject m_WebView = null;
     
 	bool	m_OneLock		= false;
-	bool	m_InBrowser		= false;
     
 	private void Update()
 	{
@@ -270,19 +269,6 @@ public class UIMenu : UIController
         
 		ButtonLock		= false;
 		m_OneLock		= true;
-    }
-
-    /// <summary>
-    /// Back from the market page OnPushRecommend opened in the browser: its lock is released, as
-    /// OnCloseWevbiew does for the in-app page.
-    /// </summary>
-    private void OnApplicationPause(bool pause)
-    {
-        if (!pause && m_InBrowser)
-        {
-            m_InBrowser = false;
-            ButtonLock = false;
-        }
     }
     
     private void OnPushAchievement()

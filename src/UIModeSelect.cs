@@ -36,7 +36,6 @@ public class UIModeSelect : UIController
     WebViewObject m_WebView = null;
     
 	bool	m_OneLock		= false;
-	bool	m_InBrowser		= false;
     
 	#region Override Functions
 	
@@ -413,19 +412,6 @@ public class UIModeSelect : UIController
         
 		ButtonLock		= false;
 		m_OneLock		= true;
-    }
-
-    /// <summary>
-    /// Back from the market page OnPushRecommend opened in the browser: its lock is released, as
-    /// OnCloseWevbiew does for the in-app page.
-    /// </summary>
-    private void OnApplicationPause(bool pause)
-    {
-        if (!pause && m_InBrowser)
-        {
-            m_InBrowser = false;
-            ButtonLock = false;
-        }
     }
     
     private void OnPushAchievement()
